@@ -1,0 +1,16 @@
+namespace SolneLia.Models
+{
+    using System;
+    
+    public partial class NATIONALITy
+    {
+        public long ID { get; set; }
+        public Nullable<System.DateTime> DATE_ADDED { get; set; }
+        public string USER_ADDED { get; set; }
+        public Nullable<System.DateTime> DATE_EDITED { get; set; }
+        public string USER_EDITED { get; set; }
+        public Nullable<System.DateTime> TIMESTMP { get; set; }
+        public string NAME { get; set; }
+        public Nullable<int> VCO_COUNTRY_CODE { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolneLia.Models
+{
+    public class PatientCategoriesModel
+    {
+        public long ID { get; set; }
+        public string IDENTIFIER { get; set; }
+        public string NAME { get; set; }
+    }
+}

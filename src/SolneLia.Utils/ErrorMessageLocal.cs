@@ -1,0 +1,7 @@
+namespace SolneLia.Utils
+{
+    public class ErrorMessageLocal : Common.ErrorHandling.ErrorMessage
+    {
+        public long ID { get; set; }
+    }
+}

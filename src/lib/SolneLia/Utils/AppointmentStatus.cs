@@ -1,0 +1,8 @@
+namespace SolneLia.Utils
+{
+    public static class AppointmentStatus
+    {
+        public const byte Cancelled = 6;
+        public const byte WebAppointment = 15;
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolneLia.Models
+{
+    public class AppointmentResult : Result
+    {
+        public string MESSAGE { get; set; }
+    }
+}
