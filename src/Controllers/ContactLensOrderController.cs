@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Web.Http;
 using Common.Utils.Http;
 using Microsoft.AspNet.OData;
-using SolneLia.DB;
 using SolneLia.Models;
 using SolneLia.Utils;
 

@@ -4,7 +4,7 @@ using SolneLia.Models;
 
 namespace SolneLia.Controllers
 {
-    public class ContactLensOrdersController : BaseODataController
+    public partial class ContactLensOrdersController : BaseODataController
     {
     #region GET
 

@@ -3,7 +3,6 @@ using Microsoft.AspNet.OData;
 using Newtonsoft.Json.Linq;
 using SolneLia.Models;
 using SolneLia.Utils;
-using SolneLia.Utils.Functions;
 using System;
 using System.Data.Entity.Core.Objects;
 using System.Linq;

@@ -1,10 +1,8 @@
-using Common.Utils;
 using Common.Utils.Http;
 using Microsoft.AspNet.OData;
 using Newtonsoft.Json.Linq;
 using SolneLia.Models;
 using SolneLia.Utils;
-using SolneLia.Utils.Functions;
 using System;
 using System.Data.Entity.Core.Objects;
 using System.Linq;

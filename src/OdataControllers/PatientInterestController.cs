@@ -1,5 +1,3 @@
-using Common.Logging;
-using Common.Utils.GUI;
 using Common.Utils.Http;
 using Microsoft.AspNet.OData;
 using SolneLia.Models;

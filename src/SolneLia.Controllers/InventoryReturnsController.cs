@@ -1,5 +1,3 @@
-using Common.Enumerators;
-using Common.Utils;
 using Microsoft.AspNet.OData;
 using Newtonsoft.Json;
 using SolneLia.Models;

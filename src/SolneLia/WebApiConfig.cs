@@ -1,8 +1,6 @@
-using Common.Models;
 using Microsoft.AspNet.OData.Builder;
 using Microsoft.AspNet.OData.Extensions;
 using Microsoft.OData.Edm;
-using SolneLia.DataModel;
 using SolneLia.Models;
 using System;
 using System.Collections.Generic;

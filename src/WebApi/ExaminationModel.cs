@@ -1,7 +1,5 @@
 using System;
 using System.Web;
-using Common.Trace;
-using DataSource;
 using Microsoft.OData.Edm;
 
 namespace SolneLia.Models

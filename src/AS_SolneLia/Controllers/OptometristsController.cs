@@ -2,8 +2,6 @@ using SolneLia.Models;
 using System;
 using System.Linq;
 using Microsoft.AspNet.OData;
-using Common.ErrorHandling;
-using Common.Models;
 using Common.Utils.Http;
 using System.Web.Http;
 using SolneLia.Utils;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Common.ErrorHandling;
-using Common.Models;
 using Common.Utils.Http;
 using Microsoft.AspNet.OData;
 using SolneLia.Models;

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using System.Web.Http;
-using Common.ErrorHandling;
-using Common.Models;
 using Common.Utils.Http;
 using Microsoft.AspNet.OData;
 using SolneLia.Models;

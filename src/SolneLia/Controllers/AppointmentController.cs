@@ -16,7 +16,6 @@ using System.Web;
 using System.Web.Http;
 using System.Web.Http.Description;
 using System.Web.Http.ModelBinding;
-using Common.Utils.Date;
 using Microsoft.AspNet.OData;
 using Microsoft.OData.Edm;
 using SolneLia.Models;
@@ -118,7 +117,7 @@ namespace SolneLia.Controllers
                     return false;
 
                 startDateTime = new DateTime(model.STARTDATE.Value.Year, model.STARTDATE.Value.Month,
-                    model.STARTDATE.Value.Day, model.STARTTIME.Value.Hour, model.STARTTIME.Value.Minute, 0);
+                    model.STARTDATE.Value.Day, model.STARTTIME.Value.Hours, model.STARTTIME.Value.Minutes, 0);
             }
                 
 
@@ -128,8 +127,8 @@ namespace SolneLia.Controllers
                 if (!IsValidTime("Finish Time", model.ENDTIME, changedPropertyNames))
                     return false;
 
-                endDateTime = new DateTime(model.ENDDATE.Value.Year, model.ENDDATE.Value.Month,
-                    model.ENDDATE.Value.Day, model.ENDTIME.Value.Hour, model.ENDTIME.Value.Minute, 0);
+                endDateTime = new DateTime(model.STARTDATE.Value.Year, model.STARTDATE.Value.Month,
+                    model.STARTDATE.Value.Day, model.ENDTIME.Value.Hours, model.ENDTIME.Value.Minutes, 0);
             }
             
 
@@ -170,7 +169,7 @@ namespace SolneLia.Controllers
             // Check that the optometrist is valid
             if (changedPropertyNames == null || changedPropertyNames.Contains("OPTOMETRIST_ID"))
             {
-                if (db.Optometrists.Find(model.OPTOMETRIST_ID) == null)
+                if (db.USERS.Find(model.OPTOMETRIST_ID) == null)
                 {
                     error = new ErrorMessageLocal
                     {
@@ -186,7 +185,7 @@ namespace SolneLia.Controllers
             // Check booked status
             if (changedPropertyNames == null || changedPropertyNames.Contains("STATUS"))
             {
-                if (db.StaticReferenceIds.FirstOrDefault(ast => ast.ID
+                if (StaticReferenceIdController.AppointmentStatuses().FirstOrDefault(ast => ast.ID
                     .Equals(model.STATUS)) == null)
                 {
                     error = new ErrorMessageLocal
@@ -202,7 +201,7 @@ namespace SolneLia.Controllers
             // Look for Patient and his/her appointments
             if (changedPropertyNames == null || changedPropertyNames.Contains("PATIENT_ID"))
             {
-                patient = await db.Patients.FindAsync(model.PATIENT_ID).ConfigureAwait(false);
+                patient = await db.PATIENTs.FindAsync(model.PATIENT_ID).ConfigureAwait(false);
 
                 if (patient == null)
                 {
@@ -219,13 +218,13 @@ namespace SolneLia.Controllers
             // Check does this Optometrist allow double booking
             if (changedPropertyNames == null || changedPropertyNames.Contains("OPTOMETRIST_ID"))
             {
-                if (db.Optometrists.Find(model.OPTOMETRIST_ID).DBL_BOOK == false)
+                if (db.USERS.Find(model.OPTOMETRIST_ID).NOAPPDUPS == true)
                 {
                     error = new ErrorMessageLocal
                     {
                         Code = "600",
-                        Message = "The Optometrist '" + db.Optometrists.Find(model.OPTOMETRIST_ID).GIVEN + " " +
-                                  db.Optometrists.Find(model.OPTOMETRIST_ID).SURNAME +
+                        Message = "The Optometrist '" + db.USERS.Find(model.OPTOMETRIST_ID).GIVEN_NAME + " " +
+                                  db.USERS.Find(model.OPTOMETRIST_ID).SURNAME +
                                   "' does not allow double booking!"
                     };
                     return false;

@@ -1,7 +1,6 @@
 using System.Web.Http;
 using Microsoft.AspNet.OData;
 using SolneLia.Models;
-using Common.Utils;
 using Common.Utils.Http;
 using System.Linq;
 using System.Data.Entity;

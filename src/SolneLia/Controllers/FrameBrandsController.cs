@@ -6,7 +6,6 @@ using Common.Utils.Http;
 using Microsoft.AspNet.OData;
 using SolneLia.Models;
 using System.Web.Http.Results;
-using Common.ErrorHandling;
 
 #endregion
 

@@ -3,25 +3,8 @@ using System.Web.Http;
 using SolneLia.Models;
 using Newtonsoft.Json;
 using System.Dynamic;
-using Common.Utils.LoggingUtils;
-using SolneLia.Classes.Invoices;
-using SolneLia.Classes.Receipting;
-using Lanlazo.PreferredSuppliers;
-using SolneLia.Classes.Threads;
-using Lanlazo.Global.Debtors;
-using SolneLia.Classes.Patients;
-using Lanlazo.Debtors;
-using SolneLia.Classes.Misc;
 using Common.Utils.Http;
-using Lanlazo.Cash;
-using SolneLia.Classes.SA_Receipting;
-using Lanlazo.ClaimITC;
-using SolneLia.Classes.SAReceipting;
-using SolneLia.Classes.INV_RCPT_CALCS;
-using Lanlazo.Global.Helper_Classes;
 using System.Data.Entity;
-using Lanlazo.Entities;
-using SolneLia.Classes.PlusEntities;
 
 
 namespace SolneLia.Controllers

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Net.Http;
 using System.Web.Http;
-using Common.Extensions;
 using Common.Utils.Http;
 using Microsoft.AspNet.OData;
 using Microsoft.AspNet.OData.Routing;

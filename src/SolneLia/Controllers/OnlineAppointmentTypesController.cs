@@ -33,7 +33,7 @@ namespace SolneLia.Controllers
                                            ID = appointmentType.ID,
                                            IDENTIFIER = appointmentType.IDENTIFIER,
                                            DESCRIPTION = appointmentType.DESCRIPTION,
-                                           DEFAULT_DURATION = appointmentType.DEFAULT_DURATION
+                                           DEFAULT_DURATION = (int?)appointmentType.DEFAULT_DURATION
                                        });
         }
 

@@ -12,7 +12,6 @@ using Microsoft.AspNet.OData.Query;
 using Microsoft.AspNet.OData.Routing;
 using SolneLia.Models;
 using System.Net.Http.Headers;
-using Common;
 using Common.Utils.Http;
 
 namespace SolneLia.Controllers

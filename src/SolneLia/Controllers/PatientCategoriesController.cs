@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Web.Http;
 using Microsoft.AspNet.OData;
-using Common.Utils;
 using Common.Utils.Http;
 using SolneLia.Models;
 

@@ -1,4 +1,3 @@
-using Common.Entities;
 using Common.Utils.Http;
 using Microsoft.AspNet.OData;
 using SolneLia.Models;

@@ -49,7 +49,7 @@ namespace SolneLia.Controllers
                        DATE_SENT = pr.DATE_SENT,
                        DESCRIPTION = r.DESCRIPTION,
                        IDENTIFIER = pr.RECALLIDENT,
-                       NO_MONTHS = pr.NOMONTHS,
+                       NO_MONTHS = (int?)pr.NOMONTHS,
                        PATIENT_ID = pr.PATIENTID,
                        RECALL_COMMENT = pr.RECALL_COMMENT,
                        RECALL_TYPE = pr.RECALL_TYPE,

@@ -1,7 +1,7 @@
-using Common.ErrorHandling;
 using Microsoft.AspNet.OData;
 using Microsoft.AspNet.OData.Query;
 using SolneLia.Models;
+using LinqKit;
 using SolneLia.Utils;
 using System;
 using System.Data.Entity;
@@ -13,7 +13,7 @@ using System.Web.Http;
 
 namespace SolneLia.Controllers
 {
-    public class PatientsController : BaseODataController
+    public partial class PatientsController : BaseODataController
     {
         private bool ShowAllProperties { get; set; }
 

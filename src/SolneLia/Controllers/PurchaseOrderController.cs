@@ -1,7 +1,5 @@
 using Common.Utils;
-using Common.Utils.Extensions;
 using Common.Utils.Http;
-using Common.Utils.Services;
 using Microsoft.AspNet.OData;
 using SolneLia.Models;
 using SolneLia.Utils;
@@ -163,7 +161,7 @@ namespace SolneLia.Controllers
 					return false;
 
 				var stockItem = GetStockItem(item.STOCK_ITEM_ID, item.STOCK_TYPE_ID, model.SUPPLIER_IDENTIFIER, model.BRANCH_IDENTIFIER);
-				if (ValueIsNotFound("ITEMS.STOCK_ITEM_ID", item.STOCK_ITEM_ID, stockItem != null, "for the given supplier"))
+				if (ValueIsNotFound("ITEMS.STOCK_ITEM_ID", item.STOCK_ITEM_ID, stockItem != null, "for the given supplier", null))
 					return false;
 
 				if (ValueIsMissing("ITEMS.QTY", item.QTY, changedPropertyNames))

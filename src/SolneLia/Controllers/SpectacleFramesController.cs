@@ -1,9 +1,7 @@
 using Common.Utils.Http;
 using Microsoft.AspNet.OData;
 using Microsoft.AspNet.OData.Query;
-using SolneLia.Exceptions.Http;
 using SolneLia.Models;
-using SolneLia.Models.AppConstants;
 using System;
 using System.Data.Entity;
 using System.Linq;

@@ -1,5 +1,5 @@
 using Microsoft.AspNet.OData;
-using SolneLia.Helpers;
+using Common.Utils.Http;
 using SolneLia.Models;
 using System.Data.Entity;
 using System.Linq;
@@ -11,7 +11,7 @@ namespace SolneLia.Controllers
     {
         [EnableQuery]
         public IQueryable<SpectacleLensTintsModel> GetSpectacleLensTints() {
-            AuthenticateUser(RequiredSecurityPermissions.General.READ);
+            AuthenticateUser("030", HttpMethodType.Get);
 
             db.Configuration.LazyLoadingEnabled = true;
 

@@ -1,15 +1,12 @@
-using Common.Definitions;
 using Microsoft.AspNet.OData;
 using Microsoft.AspNet.OData.Routing;
 using Newtonsoft.Json;
 using SolneLia.Utils;
-using SolneLia.ViewModels;
 using SolneLia.Models;
 using System.Linq;
 using System.Net.Http;
 using System.Web.Http;
 using Common.Utils.Http;
-using SolneLia.Utils.Common;
 
 namespace SolneLia.Controllers
 {

@@ -3,13 +3,13 @@ using SolneLia.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static Common.ReferenceData;
+using Common.ReferenceData;
 
 namespace SolneLia.Controllers
 {
     public class StockItemBaseODataController : BaseODataController
     {
-        public StockItem GetStockItem(long stockItemId, int stockTypeId, string supplierIdentifier, string branchIdentifier)
+        public StockItem GetStockItem(long stockItemId, int stockTypeId, string supplierIdentifier = null, string branchIdentifier = null)
         {
             StockItem stockItem = null;
             object stockDetail = null;

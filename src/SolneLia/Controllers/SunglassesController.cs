@@ -1,5 +1,3 @@
-using Common.Odata.Models;
-using Common.Odata.Utils;
 using Common.Utils.Http;
 using SolneLia.Models;
 using System;

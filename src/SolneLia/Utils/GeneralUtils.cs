@@ -15,5 +15,6 @@ namespace SolneLia.Utils
     {
         public const string Added = "Added";
         public const string Modified = "Modified";
+        public const long AdjustmentSet = 16;
     }
 }

@@ -14,8 +14,6 @@ using SolneLia.Models;
 using SolneLia.Utils;
 using Common.Utils.Http;
 using Common.Utils;
-using Common.Log;
-using SolneLia.Attributes;
 using Task = System.Threading.Tasks.Task;
 
 namespace SolneLia.Controllers

@@ -1,7 +1,6 @@
 using System.Linq;
 using Microsoft.AspNet.OData;
 using SolneLia.Models;
-using Common.Utils;
 using Common.Utils.Http;
 using System.Collections.Generic;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Web.Http;
-using Common.Utils;
 using Microsoft.AspNet.OData;
 using System.Data.Entity;
 using Common.ErrorHandling;
@@ -137,7 +136,7 @@ namespace SolneLia.Controllers
                 .Where(h => h.u.INACTIVE != true && h.u.USER_TYPE == (long)userType
                             && (model.OPTOMETRIST_IDS.Count == 0 || model.OPTOMETRIST_IDS.Contains(h.u.ID))
                             && h.a.BRANCH_IDENTIFIER == model.BRANCH_IDENTIFIER
-                            && h.a.APP_PROGRESS != (int)AppointProgress.CANCELLED
+                            && h.a.APP_PROGRESS != AppointmentStatus.Cancelled
                             && h.a.STARTDATE.HasValue && h.a.ENDDATE.HasValue).Select(h => h.a)
                 .Where(a => a.STARTDATE < endDateTime
                             && a.ENDDATE > startDateTime)

@@ -9,7 +9,6 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web.Http;
-using Common.Utils;
 using ReferenceData = Common.ReferenceData;
 using Formats = Common.Utils.Formats;
 using HttpMethodType = Common.Utils.Http.HttpMethodType;
@@ -134,7 +133,7 @@ namespace SolneLia.Controllers
                     if (ValueIsMissing("ITEMS.ID", item.ID))
                         return false;
                     var stockItem = GetStockItem(item.ID, item.STOCK_TYPE_ID, model.SUPPLIER_IDENTIFIER, model.BRANCH_IDENTIFIER);
-                    if (ValueIsNotFound("ITEMS.ID", item.ID, (stockItem != null), "for the given supplier"))
+                    if (ValueIsNotFound("ITEMS.ID", item.ID, (stockItem != null), "for the given supplier", null))
                         return false;
 
                     if (ValueIsMissing("ITEMS.QTY", item.QTY))

@@ -1,5 +1,3 @@
-using Common.Controllers;
-using Common.Models.Security;
 using Common.Utils.Http;
 using Microsoft.AspNet.OData;
 using SolneLia.Models;

@@ -113,7 +113,7 @@ namespace SolneLia.Controllers
         #endregion
 
         #region Authentication and Authorization
-        internal API_ACCESS_LIST AuthenticateUser(string resource, HttpMethodType httpMethod)
+        internal API_ACCESS_LIST AuthenticateUser(string ModuleCode, HttpMethodType Method)
         {
             if (User == null)
             {
@@ -147,16 +147,16 @@ namespace SolneLia.Controllers
 
             API_ACCESS_LIST access_list = null;
 
-            if (!resource.Equals("000"))
+            if (!ModuleCode.Equals("000"))
             {
                 #region User permission check
 
-                access_list = db.API_ACCESS_LIST.FirstOrDefault(al => (al.USERNAME_ID ?? 0).Equals(access.ID) && al.RESOURCE_CODE.Equals(resource));
+                access_list = db.API_ACCESS_LIST.FirstOrDefault(al => (al.USERNAME_ID ?? 0).Equals(access.ID) && al.RESOURCE_CODE.Equals(ModuleCode));
 
-                if (access_list == null || !(httpMethod == HttpMethodType.Read && access_list.SET_READ
-                    || (httpMethod == HttpMethodType.Create && access_list.SET_CREATE)
-                    || (httpMethod == HttpMethodType.Delete && access_list.SET_UPDATE)
-                    || (httpMethod == HttpMethodType.Update && access_list.SET_UPDATE))
+                if (access_list == null || !(Method == HttpMethodType.Read && access_list.SET_READ
+                    || (Method == HttpMethodType.Create && access_list.SET_CREATE)
+                    || (Method == HttpMethodType.Delete && access_list.SET_UPDATE)
+                    || (Method == HttpMethodType.Update && access_list.SET_UPDATE))
                     )
                 {
                     error = ErrorGeneratorLocal.GetErrorFromBase(ErrorGenerator.UserPermissions());
@@ -326,16 +326,16 @@ namespace SolneLia.Controllers
 
             return GetActionResult(GetRecordId(record), method);
         }
-        internal async Task CheckRecordIsLockedAsync(string entity, long key)
+        internal async Task CheckRecordIsLockedAsync(string TableName, long TableKey)
         {
-            await CheckRecordIsLockedAsync(entity, key, null).ConfigureAwait(false);
+            await CheckRecordIsLockedAsync(TableName, TableKey, null).ConfigureAwait(false);
         }
-        internal async Task CheckRecordIsLockedAsync(string entity, long key, string resourceName)
+        internal async Task CheckRecordIsLockedAsync(string TableName, long TableKey, string resourceName)
         {
-            if (!key.Equals(0))
+            if (!TableKey.Equals(0))
             {
                 // First get the count of the unlocked rows
-                int unlockedCount = await db.Database.SqlQuery<int>($@"SET TRANSACTION ISOLATION LEVEL READ COMMITTED; SELECT count(*) FROM {entity} t1 WITH(NOLOCK) JOIN {entity} t2 WITH(READPAST) on t1.ID = t2.ID AND t1.ID = @p0", key).SingleAsync().ConfigureAwait(false);
+                int unlockedCount = await db.Database.SqlQuery<int>($@"SET TRANSACTION ISOLATION LEVEL READ COMMITTED; SELECT count(*) FROM {TableName} t1 WITH(NOLOCK) JOIN {TableName} t2 WITH(READPAST) on t1.ID = t2.ID AND t1.ID = @p0", TableKey).SingleAsync().ConfigureAwait(false);
 
                 // Now reset the transaction isolation level
                 await db.Database.ExecuteSqlCommandAsync(@"SET TRANSACTION ISOLATION LEVEL READ UNCOMMITTED;").ConfigureAwait(false);
@@ -372,9 +372,17 @@ namespace SolneLia.Controllers
         {
             return ValueIsMissing(field, value, null, changedPropertyNames);
         }
-        internal bool ValueIsMissing(string field, long? value)
+        internal bool ValueIsMissing(string attributeName, long? attributeValue)
         {
-            return ValueIsMissing(field, value, null, null);
+            return ValueIsMissing(attributeName, attributeValue, null, null);
+        }
+        internal bool ValueIsMissing(string attributeName, string attributeValue)
+        {
+            return ValueIsMissing(attributeName, attributeValue, null, null);
+        }
+        internal bool ValueIsMissing(string field, long? value, string item)
+        {
+            return ValueIsMissing(field, value, item, null);
         }
 
         internal bool ValueIsNotFound(string field, object value, bool exists, string expand, IEnumerable<string> changedPropertyNames)
@@ -388,9 +396,13 @@ namespace SolneLia.Controllers
             this.error = ErrorGeneratorLocal.GetErrorFromBase(error); return true;
         }
 
-        internal bool ValueIsNotFound(string field, bool exists)
+        internal bool ValueIsNotFound(string attributeName, bool attributeValueExists)
         {
-            return ValueIsNotFound(field, null, exists, null);
+            return ValueIsNotFound(attributeName, null, attributeValueExists, null);
+        }
+        internal bool ValueIsNotFound(string field, object value, bool exists)
+        {
+            return ValueIsNotFound(field, value, exists, null, null);
         }
         internal bool ValueIsNotFound(string field, bool exists, IEnumerable<string> changedPropertyNames)
         {
@@ -415,6 +427,10 @@ namespace SolneLia.Controllers
         {
             return ValueIsNotAllowed(field, null, condition, changedPropertyNames);
         }
+        internal bool ValueIsNotAllowed(string field, object value, bool condition)
+        {
+            return ValueIsNotAllowed(field, value, condition, null);
+        }
         internal bool ValueIsNotAllowed(string field, bool condition)
         {
             return ValueIsNotAllowed(field, null, condition, null);
@@ -428,6 +444,10 @@ namespace SolneLia.Controllers
             }
 
             return false;
+        }
+        internal bool ValueExists(string field, bool exists)
+        {
+            return ValueExists(field, null, exists, null);
         }
         internal bool ValueExists(string field, bool exists, IEnumerable<string> changedPropertyNames)
         {

@@ -7,13 +7,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Http;
 using Common.ReferenceData;
-using Common.Utils;
 using Common.Utils.Http;
 using Microsoft.AspNet.OData;
 using SolneLia.Models;
 using SolneLia.Utils;
 using static Common.Utils.Formats;
-using static Common.Utils.HttpResponse;
 
 namespace SolneLia.Controllers
 {

@@ -1,7 +1,5 @@
 #region
 
-using Common.ErrorHandling;
-using Common.Utils;
 using Common.Utils.Http;
 using Microsoft.AspNet.OData;
 using SolneLia.Models;
