@@ -112,7 +112,7 @@ namespace SolneLia.Controllers
                 return false;
             }
 
-            using (var codeController = new StaticReferenceCodeController())
+            using (var codeController = new StaticReferenceCodeController { RequestContext = RequestContext })
             {
                 if (!string.IsNullOrEmpty(model.WHEN_READY) && ValueIsNotAllowed("WHEN_READY", codeController.GetWhenReadyNotificationTypes(model.WHEN_READY).Any(), changedPropertyNames)) { return false; }
                 if (!string.IsNullOrEmpty(model.WARRANTY) && ValueIsNotAllowed("WARRANTY", codeController.GetWarrantyTypes(model.WARRANTY).Any(), changedPropertyNames)) { return false; }

@@ -25,7 +25,7 @@ namespace SolneLia.Controllers
         public IQueryable<ExaminationsModel> GetExaminations([FromODataUri] long key)
         {
             AuthenticateUser("002", HttpMethodType.Get);
-            using (var examinationController = new ExaminationsController())
+            using (var examinationController = new ExaminationsController { RequestContext = RequestContext })
             {
                 var results = examinationController.GetExaminationsData().Where(e => (e.OPTOMETRIST_ID ?? 0).Equals(key));
                 return results;

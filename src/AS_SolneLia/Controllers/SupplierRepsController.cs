@@ -48,7 +48,7 @@ namespace SolneLia.Controllers
             AuthenticateUser("033", HttpMethodType.Get);
             var supplierId = db.SUPPLIER_REP.Where(sr => sr.ID.Equals(key)).Select(sr => sr.SUPPLIER_ID).FirstOrDefault() ?? 0;
             
-            using (var suppliersController = new SuppliersController())
+            using (var suppliersController = new SuppliersController { RequestContext = RequestContext })
             {
                 var supplier = suppliersController.GetSuppliersData().Where(s => s.ID.Equals(supplierId));
                 return SingleResult.Create(supplier);

@@ -55,7 +55,7 @@ namespace SolneLia.Controllers
         public IQueryable<SupplierRepsModel> GetSupplierReps([FromODataUri] long key)
         {
             AuthenticateUser("034", HttpMethodType.Get);
-            using (var supplierRepsController = new SupplierRepsController())
+            using (var supplierRepsController = new SupplierRepsController { RequestContext = RequestContext })
             {
                 var supplierReps = supplierRepsController.GetSupplierRepsData().Where(e => (e.SUPPLIER_ID ?? 0).Equals(key));
                 return supplierReps;
@@ -65,7 +65,7 @@ namespace SolneLia.Controllers
         public IQueryable<FrameBrandsModel> GetFrameBrands([FromODataUri] long key)
         {
             AuthenticateUser("020", HttpMethodType.Get);
-            using (var frameBrandsController = new FrameBrandsController())
+            using (var frameBrandsController = new FrameBrandsController { RequestContext = RequestContext })
             {
                 var frameBrands = frameBrandsController.GetFrameBrandsData().Where(e => (e.SUPPLIER_ID ?? 0).Equals(key));
                 return frameBrands;
@@ -75,7 +75,7 @@ namespace SolneLia.Controllers
         public IQueryable<ContactLensBrandsModel> GetContactLensBrands([FromODataUri] long key)
         {
             AuthenticateUser("018", HttpMethodType.Get);
-            using (var contactLensBrandsController = new ContactLensBrandsController())
+            using (var contactLensBrandsController = new ContactLensBrandsController { RequestContext = RequestContext })
             {
                 var contactLensBrands = contactLensBrandsController.GetContactLensBrands().Where(e => (e.SUPPLIER_ID ?? 0).Equals(key));
                 return contactLensBrands;

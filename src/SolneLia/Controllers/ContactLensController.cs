@@ -173,7 +173,7 @@ namespace SolneLia.Controllers
                 }
             }
 
-            using (var srcController = new StaticReferenceCodeController())
+            using (var srcController = new StaticReferenceCodeController { RequestContext = RequestContext })
             {
                 if (!string.IsNullOrEmpty(model.FREQUENCY) && ValueIsNotAllowed("FREQUENCY", srcController.GetContactLensFrequencies(model.FREQUENCY).Any(), changedPropertyNames))
                 {

@@ -25,7 +25,7 @@ namespace SolneLia.Controllers
                                             where e.ID.Equals(key)
                                             select e.USER_IDENTIFIER).FirstOrDefault();
 
-            using (var c = new OptometristsController())
+            using (var c = new OptometristsController { RequestContext = RequestContext })
             {
                 return SingleResult.Create(c.GetOptometristsData().Where(u => u.IDENTIFIER.Equals(optometristIdentifier)));
             }

@@ -53,7 +53,7 @@ namespace SolneLia.Controllers
             
             var supplierId = GetFrameBrandsData().Where(fb => fb.ID.Equals(key)).Select(fb => fb.SUPPLIER_ID).FirstOrDefault() ?? 0;
 
-            using (var c = new SuppliersController())
+            using (var c = new SuppliersController { RequestContext = RequestContext })
             {
                 return SingleResult.Create(c.GetSuppliersData().Where(s => s.ID.Equals(supplierId)));
             }

@@ -247,7 +247,7 @@ namespace SolneLia.Controllers
             if (this.ValueIsMissing("PAYMENT_TYPE_CODE", model.PAYMENT_TYPE_CODE))
                 return false;
 
-            using (var staticCodeController = new StaticReferenceCodeController())
+            using (var staticCodeController = new StaticReferenceCodeController { RequestContext = RequestContext })
             {
                 this.paymentType = staticCodeController.GetPaymentTypes(model.PAYMENT_TYPE_CODE).FirstOrDefault();
             }

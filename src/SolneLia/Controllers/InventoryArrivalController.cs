@@ -84,7 +84,7 @@ namespace SolneLia.Controllers
             }
 
             if (ValueIsMissing("ARRIVAL_TYPE", model.ARRIVAL_TYPE.ToString())) return false;
-            using (var refCtrl = new StaticReferenceIdController())
+            using (var refCtrl = new StaticReferenceIdController { RequestContext = RequestContext })
             {
                 if (ValueIsNotFound("ARRIVAL_TYPE", refCtrl.GetArrivalTypes(model.ARRIVAL_TYPE).Any())) return false;
 
@@ -802,7 +802,7 @@ namespace SolneLia.Controllers
                         }
                         break;
                 }
-                using (var refCtrl = new StaticReferenceIdController())
+                using (var refCtrl = new StaticReferenceIdController { RequestContext = RequestContext })
                 {
                     transactionData.Changes.Add(new TransactionDescription
                     {

@@ -110,7 +110,7 @@ namespace SolneLia.Controllers
 
         private bool ModelIsValid(PatientModel model, IEnumerable<string> changedPropertyNames, bool isMainContact)
         {
-            using (StaticReferenceCodeController bhv = new StaticReferenceCodeController())
+            using (StaticReferenceCodeController bhv = new StaticReferenceCodeController { RequestContext = RequestContext })
             {
                 // Surname
                 if (ValueIsMissing("SURNAME", model.SURNAME, changedPropertyNames))

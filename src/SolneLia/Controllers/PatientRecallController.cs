@@ -117,7 +117,7 @@ namespace SolneLia.Controllers
                 return false;
             }
             
-            using (var staticRefCodes = new StaticReferenceCodeController())
+            using (var staticRefCodes = new StaticReferenceCodeController { RequestContext = RequestContext })
             {
                 if (ValueIsNotAllowed(nameof(model.SENT_VIA), staticRefCodes.GetContactMethods(model.SENT_VIA).Any(s => s.IS_RECALLINT), changedPropertyNames))
                 {

@@ -77,7 +77,7 @@ namespace SolneLia.Controllers
             if (ValueIsMissing("DATE_SENT", model.DATE_SENT?.ToString())) return false;
             if (ValueIsMissing("SENT_VIA", model.SENT_VIA)) return false;
 
-            using (var referenceCodeController = new StaticReferenceCodeController())
+            using (var referenceCodeController = new StaticReferenceCodeController { RequestContext = RequestContext })
             {
                 if (ValueIsNotAllowed("SENT_VIA",
                         referenceCodeController.GetContactMethods(model.SENT_VIA).Any(s => s.IS_RECALLINT))) return false;

@@ -80,7 +80,7 @@ namespace SolneLia.Controllers
 
 			if (!string.IsNullOrWhiteSpace(model.PURCHASE_ORDER_STATUS))
 			{
-				using (var sController = new StaticReferenceCodeController())
+				using (var sController = new StaticReferenceCodeController { RequestContext = RequestContext })
 				{
 					var statuses = sController.GetPurchaseOrderStatuses(model.PURCHASE_ORDER_STATUS);
 					if (ValueIsNotFound("PURCHASE_ORDER_STATUS", model.PURCHASE_ORDER_STATUS, statuses.Any()))
@@ -122,7 +122,7 @@ namespace SolneLia.Controllers
 
 			if (!string.IsNullOrWhiteSpace(model.PURCHASE_ORDER_STATUS))
 			{
-				using (var sController = new StaticReferenceCodeController())
+				using (var sController = new StaticReferenceCodeController { RequestContext = RequestContext })
 				{
 					var statuses = sController.GetPurchaseOrderStatuses(model.PURCHASE_ORDER_STATUS);
 					if (ValueIsNotFound("PURCHASE_ORDER_STATUS", model.PURCHASE_ORDER_STATUS, statuses.Any()))
@@ -150,7 +150,7 @@ namespace SolneLia.Controllers
 				if (ValueIsMissing("ITEMS.STOCK_TYPE_ID", item.STOCK_TYPE_ID, changedPropertyNames))
 					return false;
 
-				using (var sController = new StaticReferenceIdController())
+				using (var sController = new StaticReferenceIdController { RequestContext = RequestContext })
 				{
 					var stockTypes = sController.GetStockTypes(item.STOCK_TYPE_ID);
 					if (ValueIsNotFound("ITEMS.STOCK_TYPE_ID", item.STOCK_TYPE_ID, stockTypes.Any()))

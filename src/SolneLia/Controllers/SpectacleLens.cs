@@ -161,7 +161,7 @@ namespace SolneLia.Controllers
             {
                 return false;
             }
-            using (var controller = new StaticReferenceCodeController())
+            using (var controller = new StaticReferenceCodeController { RequestContext = RequestContext })
             {
                 if (!string.IsNullOrWhiteSpace(model.STOCKGRIND))
                 {

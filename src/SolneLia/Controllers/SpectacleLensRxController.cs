@@ -151,7 +151,7 @@ namespace SolneLia.Controllers
                 return false;
             }
 
-            using (var staticReferenceCodeController = new StaticReferenceCodeController())
+            using (var staticReferenceCodeController = new StaticReferenceCodeController { RequestContext = RequestContext })
             {
                 if (!String.IsNullOrEmpty(model.LEFT_HPRISM_TYPE))
                 {

@@ -125,7 +125,7 @@ namespace SolneLia.Controllers
                 return false;
             }
 
-            using (var staticReference = new StaticReferenceCodeController())
+            using (var staticReference = new StaticReferenceCodeController { RequestContext = RequestContext })
             {
                 if (!string.IsNullOrEmpty(model.TYPE) &&
                     ValueIsNotAllowed("TYPE", staticReference.GetSpectacleLensTintTypes(model.TYPE).Any(), changedPropertyNames))

@@ -218,7 +218,7 @@ namespace SolneLia.Controllers
         return false;
       }
 
-      using (var ctrlStaticRef = new StaticReferenceCodeController())
+      using (var ctrlStaticRef = new StaticReferenceCodeController { RequestContext = RequestContext })
       {
         if (!string.IsNullOrEmpty(model.WHEN_READY))
         {

@@ -124,7 +124,7 @@ namespace SolneLia.Controllers
 
             if (ValueIsTooLong(nameof(model.SIZE), model.SIZE.ToString(), 4, changedPropertyNames)) return false;
 
-            using (StaticReferenceCodeController staticReferenceCodeController = new StaticReferenceCodeController())
+            using (StaticReferenceCodeController staticReferenceCodeController = new StaticReferenceCodeController { RequestContext = RequestContext })
             {
                 if (ValueIsMissing(nameof(model.GENDER_CODE), model.GENDER_CODE, changedPropertyNames)) return false;
                 if (ValueIsNotAllowed(nameof(model.GENDER_CODE),

@@ -40,7 +40,7 @@ namespace SolneLia.Controllers
                 return false;
             }
 
-            using (var controller = new StaticReferenceIdController())
+            using (var controller = new StaticReferenceIdController { RequestContext = RequestContext })
             {
                 if (ValueIsNotFound("STOCK_TYPE", controller.GetStockTypes(model.STOCK_TYPE).Any(st => st.BARCODE_QUEUE == true)))
                 {

@@ -117,7 +117,7 @@ namespace SolneLia.Controllers
 
             #region optometric errors
 
-            using(var sc = new StaticReferenceCodeController())
+            using(var sc = new StaticReferenceCodeController { RequestContext = RequestContext })
             {
                 // check ordering type for the left lens is permitted:
                 if (!String.IsNullOrEmpty(model.LEFT_DNHML) && ValueIsNotAllowed("LEFT_DNHML", sc.GetContactLensOrderTypes(model.LEFT_DNHML).Any()))

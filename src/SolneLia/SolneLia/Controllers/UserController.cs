@@ -698,7 +698,7 @@ namespace SolneLia.Controllers
             {
                 return (false);
             }
-            using (var controller = new StaticReferenceIdController())
+            using (var controller = new StaticReferenceIdController { RequestContext = RequestContext })
             {
                 if (ValueIsNotAllowed("USER_TYPE",
                     controller

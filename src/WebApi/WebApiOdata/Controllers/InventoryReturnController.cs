@@ -107,7 +107,7 @@ namespace SolneLia.Controllers
             if (ValueIsMissing("RETURN_TYPE_ID", model.RETURN_TYPE_ID.ToString()))
                 return false;
 
-            using (var sIdController = new StaticReferenceIdController())
+            using (var sIdController = new StaticReferenceIdController { RequestContext = RequestContext })
             {
                 if (ValueIsNotFound("RETURN_TYPE_ID", sIdController.GetStockTypes(model.RETURN_TYPE_ID).Any()))
                     return false;
@@ -476,7 +476,7 @@ namespace SolneLia.Controllers
                             break;
                     }
 
-                    using (var sIdController = new StaticReferenceIdController())
+                    using (var sIdController = new StaticReferenceIdController { RequestContext = RequestContext })
                         itemTransaction.Changes.Add(new TransactionDescription
                         {
                             Description = $"{item.Qty} unit{((item.Qty.Equals(1)) ? "" : "s")} returned on {string.Format("{0} {1}", sIdController.GetReturnTypes((int)inventoryReturn.RETURN_TYPE).First().NAME, inventoryReturn.ID)}",

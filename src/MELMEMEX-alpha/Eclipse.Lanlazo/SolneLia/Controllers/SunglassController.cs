@@ -145,7 +145,7 @@ namespace SolneLia.Controllers
             }
             #endregion
 
-            using (var staticController = new StaticReferenceCodeController())
+            using (var staticController = new StaticReferenceCodeController { RequestContext = RequestContext })
             {
                 #region GENDER
                 if (ValueIsMissing("GENDER_CODE", model.GENDER_CODE, changedPropertyNames))
@@ -209,7 +209,7 @@ namespace SolneLia.Controllers
             }
             #endregion
 
-            using (var staticReferenceController = new StaticReferenceIdController())
+            using (var staticReferenceController = new StaticReferenceIdController { RequestContext = RequestContext })
             {
                 #region UVRATING
                 if (model.UVRATING != null)

@@ -49,7 +49,7 @@ namespace SolneLia.Controllers
 
             long supplierId = GetContactLensBrandsData().Where(sr => sr.ID.Equals(key)).Select(sr => sr.SUPPLIER_ID).FirstOrDefault() ?? default;
 
-            using (var sc = new SuppliersController())
+            using (var sc = new SuppliersController { RequestContext = RequestContext })
             {
                 return SingleResult.Create(sc.GetSuppliersData().Where(s => s.ID.Equals(supplierId)));
             }
