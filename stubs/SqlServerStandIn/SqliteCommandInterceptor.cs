@@ -25,6 +25,8 @@ namespace SolneLia.Stubs
             sql = Regex.Replace(sql, @"SET TRANSACTION ISOLATION LEVEL READ COMMITTED;", "PRAGMA read_uncommitted = 0;", RegexOptions.IgnoreCase);
             // SQLite has no row locks, so a locked row cannot be skipped: the lock query becomes the plain join.
             sql = Regex.Replace(sql, @"\s+WITH\s*\((NOLOCK|READPAST)\)", "", RegexOptions.IgnoreCase);
+            // SQLite takes OFFSET ($skip without $top) only after a LIMIT.
+            sql = Regex.Replace(sql, @"(?<!LIMIT\s+\S+\s+)(?<![\[""])\bOFFSET\b(?![\]""])", "LIMIT -1 OFFSET");
             sql = sql.Replace("last_rows_affected()", "changes()");
             return sql.Replace("BigCount(", "COUNT(");
         }
