@@ -159,7 +159,7 @@ namespace SolneLia.Controllers
                 foreach (var selectedDay in selectedDays)
                 {
                     AvailableTimeBlock tempTimeBlock = new AvailableTimeBlock();
-                    var date = selectedDay.STARTDATETIME.Value.ToString("dd/MM/yyyy");
+                    var date = selectedDay.STARTDATETIME.Value.ToString("yyyy-MM-dd");
                     
                     // Appointment times that are available
                     var appointmentAdjust = optometristAppointAdjust.FirstOrDefault(uaa => 
