@@ -579,7 +579,7 @@ new Tuple<string, string, string> (t.ItemName, t.OriginalValue, t.CurrentValue))
         /// Log event messages for snapshot purposes
         /// </summary>
         /// <param name="propertyChange"></param>
-        private static PropertyChange GetPropertyApplicationNames(PropertyChange propertyChange)
+        private PropertyChange GetPropertyApplicationNames(PropertyChange propertyChange)
         {
             string transactionActionDescription;
             //Overrides
@@ -615,7 +615,7 @@ new Tuple<string, string, string> (t.ItemName, t.OriginalValue, t.CurrentValue))
                     transactionActionDescription = "Diag";
                     break;
                 case nameof(SpectacleFrameModel.GENDER_CODE):
-                    using (StaticReferenceCodeController staticReferenceCodeController = new StaticReferenceCodeController())
+                    using (StaticReferenceCodeController staticReferenceCodeController = new StaticReferenceCodeController { RequestContext = RequestContext })
                     {
                         transactionActionDescription = "Gender";
                         originalValue = staticReferenceCodeController.GetStockItemGender(originalValue).FirstOrDefault()?.NAME ??
@@ -652,7 +652,7 @@ new Tuple<string, string, string> (t.ItemName, t.OriginalValue, t.CurrentValue))
                     transactionActionDescription = "Size";
                     break;
                 case nameof(SpectacleFrameModel.STATUS):
-                    using (StaticReferenceCodeController staticReferenceCodeController = new StaticReferenceCodeController())
+                    using (StaticReferenceCodeController staticReferenceCodeController = new StaticReferenceCodeController { RequestContext = RequestContext })
                     {
                         transactionActionDescription = "Status";
                         originalValue = staticReferenceCodeController.GetStockItemStatuses(originalValue).FirstOrDefault()?.NAME ??

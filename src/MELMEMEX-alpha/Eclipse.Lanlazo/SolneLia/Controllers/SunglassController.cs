@@ -549,7 +549,7 @@ namespace SolneLia.Controllers
             return GetActionResult(record.ID, method);
         }
 
-        private static PropertyChange GetPropertyApplicationNames(PropertyChange propertyChange)
+        private PropertyChange GetPropertyApplicationNames(PropertyChange propertyChange)
         {
             /// This methods sets the description and application names for a single edited item.
             /// The description of each item is transferred directly from the Application
@@ -590,7 +590,7 @@ namespace SolneLia.Controllers
                     description = "Diag";
                     break;
                 case "GENDER_CODE":
-                    using (var staticController = new StaticReferenceCodeController())
+                    using (var staticController = new StaticReferenceCodeController { RequestContext = RequestContext })
                     {
                         description = "Gender";
                         original = staticController.GetStockItemGender(original).FirstOrDefault()?.NAME ?? original;
@@ -628,7 +628,7 @@ namespace SolneLia.Controllers
                     description = "Size";
                     break;
                 case "STATUS":
-                    using (var staticController = new StaticReferenceCodeController())
+                    using (var staticController = new StaticReferenceCodeController { RequestContext = RequestContext })
                     {
                         description = "Status";
                         original = staticController.GetStockItemStatuses(original).FirstOrDefault()?.NAME ?? original;
