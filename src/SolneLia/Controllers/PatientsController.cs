@@ -372,7 +372,7 @@ namespace SolneLia.Controllers
                 case "MEDICARE_REFNO":
                     if (predicate.EqualsVal != null)
                     {
-                        andFilter = PredicateBuilder.And(andFilter, p => p.MEDICARE_REFNO != null && p.MEDICARE_REFNO.Value.Equals(predicate.EqualsVal));
+                        andFilter = PredicateBuilder.And(andFilter, p => p.MEDICARE_REFNO != null && p.MEDICARE_REFNO.Value.Equals(predicate.EqualsVal.Value));
                     }
                     else if (predicate.InVals != null)
                     {
@@ -383,7 +383,7 @@ namespace SolneLia.Controllers
                 case "HEALTHFUND_REFNO":
                     if (predicate.EqualsVal != null)
                     {
-                        andFilter = PredicateBuilder.And(andFilter, p => p.HEALTHFUND_REFNO != null && p.HEALTHFUND_REFNO.Value.Equals(predicate.EqualsVal));
+                        andFilter = PredicateBuilder.And(andFilter, p => p.HEALTHFUND_REFNO != null && p.HEALTHFUND_REFNO.Value.Equals(predicate.EqualsVal.Value));
                     }
                     else if (predicate.InVals != null)
                     {
@@ -635,7 +635,7 @@ namespace SolneLia.Controllers
                 case "MEDICARE_REFNO":
                     if (predicate.EqualsVal != null)
                     {
-                        orFilter = PredicateBuilder.Or(orFilter, p => p.MEDICARE_REFNO != null && p.MEDICARE_REFNO.Value.Equals(predicate.EqualsVal));
+                        orFilter = PredicateBuilder.Or(orFilter, p => p.MEDICARE_REFNO != null && p.MEDICARE_REFNO.Value.Equals(predicate.EqualsVal.Value));
                     }
                     else if (predicate.InVals != null)
                     {
@@ -646,7 +646,7 @@ namespace SolneLia.Controllers
                 case "HEALTHFUND_REFNO":
                     if (predicate.EqualsVal != null)
                     {
-                        orFilter = PredicateBuilder.Or(orFilter, p => p.HEALTHFUND_REFNO != null && p.HEALTHFUND_REFNO.Value.Equals(predicate.EqualsVal));
+                        orFilter = PredicateBuilder.Or(orFilter, p => p.HEALTHFUND_REFNO != null && p.HEALTHFUND_REFNO.Value.Equals(predicate.EqualsVal.Value));
                     }
                     else if (predicate.InVals != null)
                     {
