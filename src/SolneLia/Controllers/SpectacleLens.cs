@@ -632,7 +632,7 @@ namespace SolneLia.Controllers
             return GetActionResult(record.ID, method);
         }
 
-        private static PropertyChange GetPropertyApplicationNames(PropertyChange propertyChange)
+        private PropertyChange GetPropertyApplicationNames(PropertyChange propertyChange)
         {
             string name;
             var originalValue = propertyChange.OriginalValue;
@@ -684,7 +684,7 @@ namespace SolneLia.Controllers
                     break;
 
                 case nameof(SPECLENS.LENSTYPE):
-                    using (var controller = new StaticReferenceCodeController())
+                    using (var controller = new StaticReferenceCodeController { RequestContext = RequestContext })
                     {
                         name = "Lens Type";
                         originalValue = controller.GetSpectacleLensTypes(originalValue).FirstOrDefault()?.NAME ??
@@ -699,7 +699,7 @@ namespace SolneLia.Controllers
                     break;
 
                 case nameof(SPECLENS.MATERIAL):
-                    using (var controller = new StaticReferenceCodeController())
+                    using (var controller = new StaticReferenceCodeController { RequestContext = RequestContext })
                     {
                         name = "Lens Material";
                         originalValue = controller.GetSpectacleLensMaterials(originalValue).FirstOrDefault()?.NAME ??
@@ -742,7 +742,7 @@ namespace SolneLia.Controllers
                     break;
 
                 case nameof(SPECLENS.STOCKGRIND):
-                    using (var controller = new StaticReferenceCodeController())
+                    using (var controller = new StaticReferenceCodeController { RequestContext = RequestContext })
                     {
                         name = "Lens";
                         originalValue = controller.GetSpectacleLensStockGrind(originalValue).FirstOrDefault()
