@@ -558,7 +558,7 @@ namespace SolneLia.Controllers
             return GetActionResult(record.ID, method);
         }
 
-        private static PropertyChange GetPropertyApplicationNames(PropertyChange propertyChange)
+        private PropertyChange GetPropertyApplicationNames(PropertyChange propertyChange)
         {
             string propertyApplicationName;
             var originalValue = propertyChange.OriginalValue;
@@ -600,7 +600,7 @@ namespace SolneLia.Controllers
                     propertyApplicationName = "Features";
                     break;
                 case "FREQUENCY":
-                    using (var srcController = new StaticReferenceCodeController())
+                    using (var srcController = new StaticReferenceCodeController { RequestContext = RequestContext })
                     {
                         propertyApplicationName = "Frequency";
                         originalValue = srcController.GetContactLensFrequencies(originalValue).FirstOrDefault()?.NAME ?? originalValue;

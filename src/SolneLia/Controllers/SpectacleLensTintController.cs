@@ -413,7 +413,7 @@ namespace SolneLia.Controllers
             return GetActionResult(record.ID, method);
         }
 
-        private static PropertyChange GetPropertyApplicationNames(PropertyChange propertyChange)
+        private PropertyChange GetPropertyApplicationNames(PropertyChange propertyChange)
         {
             string itemName, originalValue = propertyChange.OriginalValue, currentValue = propertyChange.CurrentValue;
 
@@ -450,7 +450,7 @@ namespace SolneLia.Controllers
                     itemName = "Supplier Stock Code";
                     break;
                 case "TYPE":
-                    using (var staticReference = new StaticReferenceCodeController())
+                    using (var staticReference = new StaticReferenceCodeController { RequestContext = RequestContext })
                     {
                         itemName = "Type";
                         originalValue = staticReference.GetSpectacleLensTintTypes(originalValue)
