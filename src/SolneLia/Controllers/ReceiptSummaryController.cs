@@ -20,7 +20,7 @@ namespace SolneLia.Controllers
         [CustomSelect]
         [CustomFilter]
         [CustomOrderBy]
-        public IQueryable<ReceiptSummaryModel> GetReceiptSummary(DateTime? dateFrom, DateTime? dateTo)
+        public IQueryable<ReceiptSummaryModel> GetReceiptSummary(DateTime? dateFrom = null, DateTime? dateTo = null)
         {
             AuthenticateUser("012", HttpMethodType.Get);
 

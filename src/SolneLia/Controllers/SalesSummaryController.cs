@@ -21,7 +21,7 @@ namespace SolneLia.Controllers
         [CustomSelect]
         [CustomFilter]
         [CustomOrderBy]
-        public IQueryable<SalesSummaryModel> GetSalesSummary(DateTime? dateFrom, DateTime? dateTo)
+        public IQueryable<SalesSummaryModel> GetSalesSummary(DateTime? dateFrom = null, DateTime? dateTo = null)
         {
             AuthenticateUser("007", HttpMethodType.Get);
 
