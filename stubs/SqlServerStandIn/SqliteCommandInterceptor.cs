@@ -32,6 +32,12 @@ namespace SolneLia.Stubs
         private static void Rewrite(DbCommand command)
         {
             command.CommandText = Rewrite(command.CommandText);
+            // System.Data.SQLite binds a decimal as text, which SQLite sorts after every number where no column affinity
+            // converts it (COALESCE, SUM): SQL Server compares it as a number, so bind it as one.
+            foreach (DbParameter parameter in command.Parameters)
+            {
+                if (parameter.Value is decimal value) { parameter.DbType = System.Data.DbType.Double; parameter.Value = (double)value; }
+            }
         }
 
         public void NonQueryExecuting(DbCommand command, DbCommandInterceptionContext<int> interceptionContext) { Rewrite(command); }
