@@ -198,6 +198,7 @@ namespace SolneLia.Tests
             string Sum(JArray rows) => string.Join(",", rows.Select(r => $"{r["PAYMENT_TYPE"]}:{r["COUNT"]}:{r["AMOUNT_INC_GST"]}:{r["AMOUNT_EX_GST"]}"));
             Assert.Equal(":1:11:10,CSH:1:55:50,EFT:2:132:120", Sum(List("ReceiptSummary?dateFrom=2026-03-01&dateTo=2026-03-31")));
             Assert.Equal("EFT:2:132:120", Sum(List("ReceiptSummary?dateFrom=2026-03-01&dateTo=2026-03-31&$filter=COUNT gt 1")));
+            Assert.Equal("CSH:1:55:50,EFT:2:132:120", Sum(List("ReceiptSummary?dateFrom=2026-03-01&dateTo=2026-03-31&$filter=AMOUNT_INC_GST gt 50.5")));
             Assert.Equal("CSH:1:55:50", Sum(List("ReceiptSummary?dateFrom=2026-03-01&dateTo=2026-03-31&$orderby=AMOUNT_INC_GST desc&$skip=1&$top=1")));
             Assert.Equal(":1:11:10,CSH:1:55:50,EFT:3:1132:1020", Sum(List("ReceiptSummary")));
         }
