@@ -51,6 +51,10 @@ namespace SolneLia.Tests
             Assert.Equal("45|49.5", Sql("SELECT COSTEX||'|'||COSTINC FROM SPECFRAME_BRANCH"));
             Assert.Equal(6L, Sql("SELECT COUNT(*) FROM QOH_AUDIT WHERE TYPE = 9 AND PRE_QOH + QTY = POST_QOH"));
             Assert.Equal("2 units arrived on Invoice INV100", Sql("SELECT DESCRIPTION FROM STOCK_TRANSACTIONS WHERE STOCK_TYPE = 2 AND CURRENT_QOH = 4"));
+            var read = Get("InventoryArrivals(1)?$expand=ITEMS");
+            Assert.Equal(1, (int)read.Body["ARRIVAL_TYPE"]);
+            Assert.Equal(6, read.Body["ITEMS"].Count());
+            Assert.Single(Get("InventoryArrivals?$filter=INVOICE_NUMBER eq 'INV100'").Body["value"]);
         }
 
         [Fact]
@@ -83,6 +87,8 @@ namespace SolneLia.Tests
             Assert.Equal("1,3,9,0,2,0", Sql(Qoh));
             Assert.Equal(6L, Sql("SELECT COUNT(*) FROM QOH_AUDIT WHERE TYPE = 10 AND PRE_QOH - QTY = POST_QOH"));
             Assert.Equal("3 units returned on Inventory Return 1", Sql("SELECT DESCRIPTION FROM STOCK_TRANSACTIONS WHERE STOCK_TYPE = 7"));
+            Assert.Equal(6, Get("InventoryReturns(1)?$expand=ITEMS").Body["ITEMS"].Count());
+            Assert.Single(Get("InventoryReturns").Body["value"]);
         }
 
         [Fact]
@@ -97,11 +103,13 @@ namespace SolneLia.Tests
         }
 
         [Fact]
-        public void MovementsAndTransfersListFilterAndGetOne()
+        public void MovementsTransfersAndWriteOffsListFilterAndGetOne()
         {
             Sql("INSERT INTO QOH_AUDIT (ID, BRANCH_IDENTIFIER, TYPE, QTY, PRE_QOH, POST_QOH, BARCODE, INVENTORY_TYPE) VALUES (1,'MAIN',9,2,2,4,'F001',2),(2,'MAIN',10,1,4,3,'F001',2),(3,'NTH',9,5,0,5,'I001',7);"
               + "INSERT INTO STOCK_TRANSFERS (ID, FROM_BRANCH, TO_BRANCH, RECEIVED, TRANSFER_REASON) VALUES (1,'MAIN','NTH',1,'Restock'),(2,'NTH','MAIN',0,'Back');"
-              + "INSERT INTO STOCK_TRANSFER_ITEMS (TRANSFERID, STOCKID, ITEM, QTY, COSTEXTAX, STOCKTYPE) VALUES (1,1,'F001',2,45,2),(2,1,'I001',1,2,7)");
+              + "INSERT INTO STOCK_TRANSFER_ITEMS (TRANSFERID, STOCKID, ITEM, QTY, COSTEXTAX, STOCKTYPE) VALUES (1,1,'F001',2,45,2),(2,1,'I001',1,2,7);"
+              + "INSERT INTO STOCK_WRITEOFFS (ID, BRANCH_IDENTIFIER, WRITE_OFF_REASON) VALUES (1,'MAIN','Broken'),(2,'NTH','Lost');"
+              + "INSERT INTO STOCK_WRITEOFF_ITEMS (WRITEOFF_ID, STOCKID, ITEM, QTY, STOCKTYPE) VALUES (2,1,'I001',1,7)");
 
             var moves = Get("InventoryMovements?$filter=TYPE eq 9&$orderby=ID");
             var move = Get("InventoryMovements(2)");
@@ -113,6 +121,8 @@ namespace SolneLia.Tests
             Assert.Single(transfers.Body["value"]);
             Assert.Equal("F001", (string)transfers.Body["value"][0]["ITEMS"][0]["ITEM_BARCODE"]);
             Assert.Equal("NTH|False|Back", transfer.Body["FROM_BRANCH_IDENTIFIER"] + "|" + transfer.Body["IS_RECEIVED"] + "|" + transfer.Body["TRANSFER_REASON"]);
+            Assert.Equal("Lost", (string)Assert.Single(Get("InventoryWriteOffs?$filter=BRANCH_IDENTIFIER eq 'NTH'").Body["value"])["WRITEOFF_REASON"]);
+            Assert.Equal(1L, (long)Get("InventoryWriteOffs(2)?$expand=ITEMS").Body["ITEMS"][0]["ID"]);
         }
 
         [Fact]
