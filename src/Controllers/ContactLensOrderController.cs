@@ -59,6 +59,7 @@ namespace SolneLia.Controllers
             var model = new ContactLensOrderModel
             {
                 ORDERED_DATE = contactOrder.ORDERED_DATE,
+                RECEIVED_DATE = contactOrder.RECEIVED_DATE,
                 API_STATUS = contactOrder.API_STATUS,
                 CANCELLED = contactOrder.CANCELLED,
                 CANCELLED_REASON_ID = (from cr in db.CANCELLED_REASONS where cr.REASON == contactOrder.CANCELLED_REASON select cr).FirstOrDefault()?.ID,

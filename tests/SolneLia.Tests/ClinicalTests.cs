@@ -149,6 +149,8 @@ namespace SolneLia.Tests
             long second = Created(Send("POST", "ContactLensOrder", new { PATIENT_ID = 2, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", SUPPLIER_IDENTIFIER = "COOP", LEFT_LENS_BARCODE = "CL200", LEFT_QTY = 1 }));
             Assert.Equal(HttpStatusCode.Accepted, Send("PATCH", $"ContactLensOrder({second})", new { CANCELLED = true, CANCELLED_REASON_ID = 2, PRACTICE_COMMENTS = "Called patient" }).Status);
             Assert.Equal("Wrong power", Sql($"SELECT CANCELLED_REASON FROM CONTACT_LENS_ORDERS WHERE ID = {second}"));
+            Assert.Equal(HttpStatusCode.Accepted, Send("PATCH", $"ContactLensOrder({first})", new { RECEIVED_DATE = "2026-12-09T00:00:00Z" }).Status);
+            Assert.Equal(HttpStatusCode.Accepted, Send("PATCH", $"ContactLensOrder({first})", new { API_STATUS = "SENT" }).Status);   // keeps RECEIVED_DATE
 
             var order = Get("ContactLensOrders?$filter=SUPPLIER_IDENTIFIER eq 'JNJ'").Body["value"].Single();
             Assert.Equal(first, (long)order["ID"]);
@@ -156,6 +158,8 @@ namespace SolneLia.Tests
             Assert.Equal(DateTime.Today, (DateTime)order["ORDER_DATE"]);
             Assert.Equal(DateTime.Today.AddMonths(-6).AddYears(2), (DateTime)order["EXPIRY_DATE"]);
             Assert.False((bool)order["CANCELLED"]);
+            Assert.Equal(new DateTime(2026, 12, 9), (DateTime)order["RECEIVED_DATE"]);
+            Assert.Equal("SENT", (string)order["API_STATUS"]);
             Assert.Equal(2, Get("ContactLensOrders?$top=3").Body["value"].Count());
             var cancelled = Get($"ContactLensOrders({second})").Body;
             Assert.True((bool)cancelled["CANCELLED"]);
