@@ -194,7 +194,7 @@ namespace SolneLia.Tests
             long first = Created(Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", SUPPLIER_IDENTIFIER = "HOYA", RIGHT_LENS_BARCODE = "SL100", LEFT_LENS_BARCODE = "SL200", LEFT_LENSTYPE = "D", SPECFRAME_BARCODE = "FR1", RIGHT_PD = "32", LITERALITY = "L", DISPENSER_IDENTIFIER = "DSP1", RXDATE = RxDate, ADDONS = new[] { new { SPECLENS_ADDON_ID = 1 }, new { SPECLENS_ADDON_ID = 2 } } }));
             long second = Created(Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 2, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", SUPPLIER_IDENTIFIER = "ESS", RIGHT_LENS_BARCODE = "SL200" }));
             Assert.Equal("Hard coat", Sql($"SELECT DESCRIPTION FROM SPECTACLE_ORDERS_ADD_ONS WHERE SPECTACLE_ORDER_ID = {first} AND BARCODE = 'HC1'"));
-            Assert.Equal("left|RB5154|70.0|65.0", Sql($"SELECT LITERALITY || '|' || MODEL || '|' || RIGHT_DIAMETER || '|' || LEFT_DIAMETER FROM SPECTACLE_ORDERS WHERE ID = {first}"));
+            Assert.Equal("left|RB5154|70|65", Sql($"SELECT LITERALITY || '|' || MODEL || '|' || RIGHT_DIAMETER || '|' || LEFT_DIAMETER FROM SPECTACLE_ORDERS WHERE ID = {first}"));
             Assert.Equal(HttpStatusCode.Accepted, Send("PATCH", $"SpectacleLensOrder({second})", new { CANCELLED = true, CANCELLED_REASON_ID = 1, LEFT_PD = "30.5", INVOICE_NUMBER = "INV-9" }).Status);
 
             var order = Get($"SpectacleLensOrders({first})?$expand=ADDONS").Body;
