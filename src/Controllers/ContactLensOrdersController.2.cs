@@ -10,14 +10,9 @@ namespace SolneLia.Controllers
 
         public IQueryable<ContactLensOrdersModel> GetContactLensOrders()
         {
-            API_ACCESS_LIST api = AuthenticateUser("040", HttpMethodType.Get);
-
-            // Read condition "SUPPLIER_IDENTIFIER=<identifier>" restricts the orders to one supplier,
-            // as in SpectacleLensOrdersController
-            string supplierId = string.IsNullOrWhiteSpace(api?.CONDITIONS) ? "*" : api.CONDITIONS.Trim().Replace("SUPPLIER_IDENTIFIER=", "");
+            AuthenticateUser("040", HttpMethodType.Get);
 
             return from co in db.CONTACT_LENS_ORDERS
-                   where supplierId == "*" || co.SUPPLIER_IDENTIFIER == supplierId
                    orderby co.ID
                    select new ContactLensOrdersModel
                    {

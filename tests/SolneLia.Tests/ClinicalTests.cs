@@ -219,13 +219,10 @@ namespace SolneLia.Tests
         {
             Created(Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", SUPPLIER_IDENTIFIER = "HOYA", RIGHT_LENS_BARCODE = "SL100" }));
             long essilor = Created(Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 2, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", SUPPLIER_IDENTIFIER = "ESS", RIGHT_LENS_BARCODE = "SL200" }));
-            Created(Send("POST", "ContactLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", SUPPLIER_IDENTIFIER = "JNJ", RIGHT_LENS_BARCODE = "CL100" }));
-            Created(Send("POST", "ContactLensOrder", new { PATIENT_ID = 2, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", SUPPLIER_IDENTIFIER = "COOP", LEFT_LENS_BARCODE = "CL200" }));
-            Sql("UPDATE API_ACCESS_LIST SET CONDITIONS = 'SUPPLIER_IDENTIFIER=HOYA' WHERE RESOURCE_CODE = '031'; UPDATE API_ACCESS_LIST SET CONDITIONS = 'SUPPLIER_IDENTIFIER=COOP' WHERE RESOURCE_CODE = '040'");
+            Sql("UPDATE API_ACCESS_LIST SET CONDITIONS = 'SUPPLIER_IDENTIFIER=HOYA' WHERE RESOURCE_CODE = '031'");
 
             Assert.Equal(new[] { "HOYA" }, Get("SpectacleLensOrders").Body["value"].Select(o => (string)o["SUPPLIER_IDENTIFIER"]));
             Assert.Equal(HttpStatusCode.NotFound, Get($"SpectacleLensOrders({essilor})").Status);
-            Assert.Equal(new[] { "COOP" }, Get("ContactLensOrders").Body["value"].Select(o => (string)o["SUPPLIER_IDENTIFIER"]));
         }
     }
 }
