@@ -102,6 +102,7 @@ namespace SolneLia.Tests
             // A PATCH recomputes the times only from a changed STARTDATE / ENDTIME.
             Error(HttpStatusCode.BadRequest, "801", "Start and Finish Times are required!", Send("PATCH", "Appointment(1)", new { COMMENTS = "x" }));
             Assert.Equal(HttpStatusCode.NotFound, Send("PATCH", "Appointment(9)", new { COMMENTS = "x" }).Status);
+            Error(HttpStatusCode.BadRequest, "801", "allowed for Start Time!", Send("PATCH", "Appointment(1)", new { STARTDATE = Mon, STARTTIME = "12:03:00", ENDTIME = "12:30:00" }));
             Sql("UPDATE APPOINTMENT SET IS_BREAK = 1");
             Error(HttpStatusCode.BadRequest, "600", "is a break and cannot be cancelled!", Send("PATCH", "Appointment(1)", new { STARTDATE = Mon, STARTTIME = "10:00:00", ENDTIME = "10:30:00", CANCEL_APPOINTMENT = true }));
             Assert.Equal(1L, Sql("SELECT COUNT(*) FROM APPOINTMENT"));

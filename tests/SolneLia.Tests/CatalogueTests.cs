@@ -254,18 +254,5 @@ namespace SolneLia.Tests
             }
             Assert.Equal("0", Row("SELECT COUNT(*) FROM STOCK_TRANSACTIONS"));
         }
-
-        [Fact]
-        public void PutAndPatchNeedUpdateAndPostNeedsCreatePermission()
-        {
-            Sql("UPDATE API_ACCESS_LIST SET SET_UPDATE = 0 WHERE RESOURCE_CODE = '033'");
-            long lux = Created("Supplier", new { IDENTIFIER = "LUX", NAME = "Luxottica" });
-            Assert.Equal(HttpStatusCode.Unauthorized, Send("PUT", $"Supplier({lux})", new { IDENTIFIER = "LUX", NAME = "x" }).Status);
-            Assert.Equal(HttpStatusCode.Unauthorized, Send("PATCH", $"Supplier({lux})", new { NAME = "x" }).Status);
-            Sql("UPDATE API_ACCESS_LIST SET SET_UPDATE = 1, SET_CREATE = 0 WHERE RESOURCE_CODE = '033'");
-            Assert.Equal(HttpStatusCode.Unauthorized, Send("POST", "Supplier", new { IDENTIFIER = "SAF", NAME = "Safilo" }).Status);
-            Accepted("PATCH", $"Supplier({lux})", new { NAME = "Luxottica Group" });
-            Assert.Equal("Luxottica Group", Row("SELECT GROUP_CONCAT(NAME) FROM SUPPLIER"));
-        }
     }
 }

@@ -92,7 +92,7 @@ namespace SolneLia.Tests
         }
 
         [Fact]
-        public void ReturnRejectsAnItemOfAnotherSupplier()
+        public void ReturnRejectsAnItemOfAnotherSupplierAndAnUnknownReturnType()
         {
             Stock();
             var post = Send("POST", "InventoryReturn", new { SUPPLIER_IDENTIFIER = "BL", BRANCH_IDENTIFIER = "MAIN", RETURN_TYPE_ID = 1, ITEMS = new[] { new { ID = 1, STOCK_TYPE_ID = 2, QTY = 1 } } });
@@ -100,6 +100,8 @@ namespace SolneLia.Tests
             Assert.Equal(HttpStatusCode.BadRequest, post.Status);
             Assert.Equal("ITEMS.ID '1' was not found for the given supplier!", (string)post.Body["error"]["message"]);
             Assert.Equal("2", Sql("SELECT QOH FROM SPECFRAME_BRANCH").ToString());
+            var badType = Send("POST", "InventoryReturn", new { SUPPLIER_IDENTIFIER = "LUX", BRANCH_IDENTIFIER = "MAIN", RETURN_TYPE_ID = 7, ITEMS = new[] { new { ID = 1, STOCK_TYPE_ID = 2, QTY = 1 } } });
+            Assert.Equal("RETURN_TYPE_ID was not found!", (string)badType.Body["error"]["message"]);
         }
 
         [Fact]

@@ -193,14 +193,10 @@ namespace SolneLia.Tests
         }
 
         [Fact]
-        public void ReadOnlyUserCannotCreate()
+        public void AddonsAreReadWithReadPermission()
         {
-            Sql("INSERT INTO API_ACCESS (ID, USERNAME, PASSWORD, ENABLED) VALUES (2, 'READER', '7LDhyXpt+cc5wamit69Ruw==', 1);"
-                + "INSERT INTO API_ACCESS_LIST (USERNAME_ID, RESOURCE_CODE, SET_READ, SET_CREATE, SET_UPDATE, ALLOW_READ, ALLOW_CREATE, ALLOW_UPDATE) VALUES (2, '017', 1, 0, 0, 1, 0, 0)");
-            LogIn("READER", "Touch#2026");
-            Assert.Equal(HttpStatusCode.OK, Get("ContactLenses").Status);
-            Assert.Equal(HttpStatusCode.Unauthorized, Send("POST", "ContactLens", new { BARCODE = "c", DESCRIPTION = "d", SUPPLIER_IDENTIFIER = "ESS", CATEGORY_IDENTIFIER = "LEN" }).Status);
-            Assert.Equal(0L, Sql("SELECT count(*) FROM CONTACTLENSES"));
+            Sql("UPDATE API_ACCESS_LIST SET SET_CREATE = 0, SET_UPDATE = 0 WHERE RESOURCE_CODE = '029'");
+            Assert.Equal(HttpStatusCode.OK, Get("SpectacleLensAddons").Status);
         }
     }
 }

@@ -113,7 +113,7 @@ namespace SolneLia.Controllers
             // Check for Earliest / Latest start time
             if (changedPropertyNames == null || changedPropertyNames.Contains("STARTDATE"))
             {
-                if (!IsValidTime("Start Time", model.STARTTIME, changedPropertyNames))
+                if (!IsValidTime("Start Time", model.STARTTIME, null))
                     return false;
 
                 startDateTime = new DateTime(model.STARTDATE.Value.Year, model.STARTDATE.Value.Month,
@@ -124,7 +124,7 @@ namespace SolneLia.Controllers
             // Check for Earliest / Latest end time
             if (changedPropertyNames == null || changedPropertyNames.Contains("ENDTIME"))
             {
-                if (!IsValidTime("Finish Time", model.ENDTIME, changedPropertyNames))
+                if (!IsValidTime("Finish Time", model.ENDTIME, null))
                     return false;
 
                 endDateTime = new DateTime(model.STARTDATE.Value.Year, model.STARTDATE.Value.Month,

@@ -109,7 +109,7 @@ namespace SolneLia.Controllers
 
             using (var sIdController = new StaticReferenceIdController { RequestContext = RequestContext })
             {
-                if (ValueIsNotFound("RETURN_TYPE_ID", sIdController.GetStockTypes(model.RETURN_TYPE_ID).Any()))
+                if (ValueIsNotFound("RETURN_TYPE_ID", sIdController.GetReturnTypes(model.RETURN_TYPE_ID).Any()))
                     return false;
 
                 if (model.ITEMS == null || !model.ITEMS.Any())

@@ -12,7 +12,7 @@ namespace SolneLia.Controllers
         // GET: odata/SpectacleLensAddons
         public IQueryable<SpectacleLensAddonsModel> GetSpectacleLensAddons()
         {
-            AuthenticateUser("029", HttpMethodType.Post);
+            AuthenticateUser("029", HttpMethodType.Get);
 
             // Turn on lazy loading so we don't have to specify Entity Framework Includes.
             db.Configuration.LazyLoadingEnabled = true;
