@@ -31,13 +31,6 @@ namespace SolneLia.Tests
 
         private static string Blocks(JToken blocks) => string.Join(", ", blocks.Select(b => T(b["STARTDATETIME"]) + "-" + T(b["ENDDATETIME"]).Substring(6)));
 
-        private static void Error(HttpStatusCode status, string code, string message, (HttpStatusCode Status, JToken Body) r)
-        {
-            Assert.Equal(status, r.Status);
-            Assert.Equal(code, (string)r.Body["error"]["code"]);
-            Assert.Contains(message, (string)r.Body["error"]["message"]);
-        }
-
         [Fact]
         public void AppointmentIsBookedMovedCancelledAndLogged()
         {

@@ -24,7 +24,7 @@ namespace SolneLia.Tests
             Assert.True(HttpStatusCode.Accepted == r.Status, r.Body?.ToString());
         }
 
-        private void Error(HttpStatusCode status, string code, string message, (HttpStatusCode Status, Newtonsoft.Json.Linq.JToken Body) r)
+        private void ExactError(HttpStatusCode status, string code, string message, (HttpStatusCode Status, Newtonsoft.Json.Linq.JToken Body) r)
         {
             Assert.Equal(status, r.Status);
             Assert.Equal(code, (string)r.Body["error"]["code"]);
@@ -200,11 +200,11 @@ namespace SolneLia.Tests
         public void MissingRequiredValuesAreRefused()
         {
             Sql(Branches);
-            Error(HttpStatusCode.BadRequest, "201", "NAME is missing!", Send("POST", "Supplier", new { IDENTIFIER = "X1", NAME = "" }));
-            Error(HttpStatusCode.BadRequest, "201", "SUPPLIER_ID is missing!", Send("POST", "FrameBrand", new { IDENTIFIER = "ZZ" }));
-            Error(HttpStatusCode.BadRequest, "201", "BARCODE is missing!", Send("POST", "Solution", new { BARCODE = " ", DESCRIPTION = "x", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "LUX" }));
+            ExactError(HttpStatusCode.BadRequest, "201", "NAME is missing!", Send("POST", "Supplier", new { IDENTIFIER = "X1", NAME = "" }));
+            ExactError(HttpStatusCode.BadRequest, "201", "SUPPLIER_ID is missing!", Send("POST", "FrameBrand", new { IDENTIFIER = "ZZ" }));
+            ExactError(HttpStatusCode.BadRequest, "201", "BARCODE is missing!", Send("POST", "Solution", new { BARCODE = " ", DESCRIPTION = "x", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "LUX" }));
             long i = Created("OtherItem", new { BARCODE = "IT1", DESCRIPTION = "Cloth", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "LUX" });
-            Error(HttpStatusCode.BadRequest, "201", "DESCRIPTION is missing!", Send("PATCH", $"OtherItem({i})", new { DESCRIPTION = " " }));
+            ExactError(HttpStatusCode.BadRequest, "201", "DESCRIPTION is missing!", Send("PATCH", $"OtherItem({i})", new { DESCRIPTION = " " }));
             Assert.Equal("Cloth", Row($"SELECT DESCRIPTION FROM ITEMS WHERE ID = {i}"));
         }
 
@@ -212,32 +212,32 @@ namespace SolneLia.Tests
         public void ExistingIdentifiersAndBarcodesAreRefused()
         {
             Sql(Branches);
-            Error(HttpStatusCode.BadRequest, "204", "IDENTIFIER already exists!", Send("POST", "Supplier", new { IDENTIFIER = "lux", NAME = "Again" }));
+            ExactError(HttpStatusCode.BadRequest, "204", "IDENTIFIER already exists!", Send("POST", "Supplier", new { IDENTIFIER = "lux", NAME = "Again" }));
             Sql("INSERT INTO CONTACTLENSBRANDS (IDENTIFIER, SUPPLIER_IDENTIFIER) VALUES ('ACUVUE', 'LUX')");
-            Error(HttpStatusCode.BadRequest, "204", "IDENTIFIER already exists!", Send("POST", "ContactLensBrand", new { SUPPLIER_ID = 1, IDENTIFIER = "Acuvue" }));
+            ExactError(HttpStatusCode.BadRequest, "204", "IDENTIFIER already exists!", Send("POST", "ContactLensBrand", new { SUPPLIER_ID = 1, IDENTIFIER = "Acuvue" }));
             Created("Solution", new { BARCODE = "B1", DESCRIPTION = "Biotrue", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "LUX" });
             // a barcode is unique across every stock table
-            Error(HttpStatusCode.BadRequest, "204", "BARCODE already exists in SOLUTIONS!", Send("POST", "SpectacleFrame", new { BARCODE = "b1", DESCRIPTION = "x", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "LUX", GENDER_CODE = "M", STATUS = "C" }));
+            ExactError(HttpStatusCode.BadRequest, "204", "BARCODE already exists in SOLUTIONS!", Send("POST", "SpectacleFrame", new { BARCODE = "b1", DESCRIPTION = "x", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "LUX", GENDER_CODE = "M", STATUS = "C" }));
         }
 
         [Fact]
         public void UnknownReferencesAreRefused()
         {
             Sql(Branches);
-            Error(HttpStatusCode.BadRequest, "203", "SUPPLIER_ID was not found!", Send("POST", "SupplierRep", new { SUPPLIER_ID = 99, FIRST_NAME = "Cy" }));
-            Error(HttpStatusCode.BadRequest, "203", "SUPPLIER_IDENTIFIER was not found!", Send("POST", "Sunglass", new { BARCODE = "S1", DESCRIPTION = "x", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "NOPE", GENDER_CODE = "M", STATUS = "C" }));
+            ExactError(HttpStatusCode.BadRequest, "203", "SUPPLIER_ID was not found!", Send("POST", "SupplierRep", new { SUPPLIER_ID = 99, FIRST_NAME = "Cy" }));
+            ExactError(HttpStatusCode.BadRequest, "203", "SUPPLIER_IDENTIFIER was not found!", Send("POST", "Sunglass", new { BARCODE = "S1", DESCRIPTION = "x", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "NOPE", GENDER_CODE = "M", STATUS = "C" }));
             long s = Created("Solution", new { BARCODE = "B1", DESCRIPTION = "Biotrue", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "LUX" });
-            Error(HttpStatusCode.BadRequest, "203", "BRANCH_INFO.BRANCH_IDENTIFIER was not found!", Send("PATCH", $"Solution({s})", new { BRANCH_INFO = new { BRANCH_IDENTIFIER = "ZZZ", QOH = 1 } }));
-            Error(HttpStatusCode.BadRequest, "203", "CATEGORY_IDENTIFIER was not found!", Send("PATCH", $"Solution({s})", new { CATEGORY_IDENTIFIER = "NOPE" }));
+            ExactError(HttpStatusCode.BadRequest, "203", "BRANCH_INFO.BRANCH_IDENTIFIER was not found!", Send("PATCH", $"Solution({s})", new { BRANCH_INFO = new { BRANCH_IDENTIFIER = "ZZZ", QOH = 1 } }));
+            ExactError(HttpStatusCode.BadRequest, "203", "CATEGORY_IDENTIFIER was not found!", Send("PATCH", $"Solution({s})", new { CATEGORY_IDENTIFIER = "NOPE" }));
         }
 
         [Fact]
         public void ValuesOutsideTheirListsAreRefused()
         {
             Sql(Branches);
-            Error(HttpStatusCode.BadRequest, "202", "The value is not allowed for RATING!", Send("POST", "SupplierRep", new { SUPPLIER_ID = 1, FIRST_NAME = "Cy", RATING = 11 }));
-            Error(HttpStatusCode.BadRequest, "202", "The value is not allowed for GENDER_CODE!", Send("POST", "SpectacleFrame", new { BARCODE = "F9", DESCRIPTION = "x", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "LUX", GENDER_CODE = "X", STATUS = "C" }));
-            Error(HttpStatusCode.BadRequest, "202", "The value is not allowed for UVRATING!", Send("POST", "Sunglass", new { BARCODE = "S9", DESCRIPTION = "x", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "LUX", GENDER_CODE = "F", STATUS = "C", UVRATING = 9 }));
+            ExactError(HttpStatusCode.BadRequest, "202", "The value is not allowed for RATING!", Send("POST", "SupplierRep", new { SUPPLIER_ID = 1, FIRST_NAME = "Cy", RATING = 11 }));
+            ExactError(HttpStatusCode.BadRequest, "202", "The value is not allowed for GENDER_CODE!", Send("POST", "SpectacleFrame", new { BARCODE = "F9", DESCRIPTION = "x", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "LUX", GENDER_CODE = "X", STATUS = "C" }));
+            ExactError(HttpStatusCode.BadRequest, "202", "The value is not allowed for UVRATING!", Send("POST", "Sunglass", new { BARCODE = "S9", DESCRIPTION = "x", CATEGORY_IDENTIFIER = "CAT", SUPPLIER_IDENTIFIER = "LUX", GENDER_CODE = "F", STATUS = "C", UVRATING = 9 }));
             Assert.Equal("0", Row("SELECT (SELECT COUNT(*) FROM SUPPLIER_REP) + (SELECT COUNT(*) FROM SPECFRAME) + (SELECT COUNT(*) FROM SUNGLASS)"));
         }
 

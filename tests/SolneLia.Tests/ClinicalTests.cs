@@ -27,13 +27,6 @@ namespace SolneLia.Tests
             return (long)r.Body["ID"];
         }
 
-        private static void Error((HttpStatusCode Status, JToken Body) r, HttpStatusCode status, string code, string message)
-        {
-            Assert.Equal(status, r.Status);
-            Assert.Equal(code, (string)r.Body["error"]["code"]);
-            Assert.Contains(message, (string)r.Body["error"]["message"]);
-        }
-
         private static object Exam(long patient, long optometrist, string time = "09:30 AM", object details = null) =>
             new { EXAM_DATE = "2026-12-01", EXAM_TIME = time, PATIENT_ID = patient, BRANCH_IDENTIFIER = "MAIN", OPTOMETRIST_ID = optometrist, DETAILS = details };
 
@@ -80,12 +73,12 @@ namespace SolneLia.Tests
         [Fact]
         public void ExaminationChecksAnswerErrors()
         {
-            Error(Send("POST", "Examination", new { EXAM_DATE = "2026-12-01", EXAM_TIME = "09:30 AM", PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN" }), HttpStatusCode.BadRequest, "201", "OPTOMETRIST_ID is missing");
-            Error(Send("POST", "Examination", Exam(1, 3)), HttpStatusCode.BadRequest, "203", "OPTOMETRIST_ID was not found");
-            Error(Send("POST", "Examination", Exam(1, 1, "9.30")), HttpStatusCode.BadRequest, "202", "EXAM_TIME");
+            Error(HttpStatusCode.BadRequest, "201", "OPTOMETRIST_ID is missing", Send("POST", "Examination", new { EXAM_DATE = "2026-12-01", EXAM_TIME = "09:30 AM", PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN" }));
+            Error(HttpStatusCode.BadRequest, "203", "OPTOMETRIST_ID was not found", Send("POST", "Examination", Exam(1, 3)));
+            Error(HttpStatusCode.BadRequest, "202", "EXAM_TIME", Send("POST", "Examination", Exam(1, 1, "9.30")));
             long id = Created(Send("POST", "Examination", Exam(1, 1)));
             Sql($"UPDATE EXAMINATION SET FINALISED = 1 WHERE ID = {id}");
-            Error(Send("PATCH", $"Examination({id})", new { DETAILS = new { COMPLETED = true } }), HttpStatusCode.BadRequest, "880", "Finalised");
+            Error(HttpStatusCode.BadRequest, "880", "Finalised", Send("PATCH", $"Examination({id})", new { DETAILS = new { COMPLETED = true } }));
             Assert.Equal(HttpStatusCode.NotFound, Send("PATCH", "Examination(99)", new { DETAILS = new { COMPLETED = true } }).Status);
         }
 
@@ -113,12 +106,12 @@ namespace SolneLia.Tests
         public void PrescriptionChecksAnswerErrors()
         {
             var rx = new { PATIENT_ID = 1, OPTOMETRIST_ID = 1, BRANCH_IDENTIFIER = "MAIN", RXDATE = "2026-12-01T00:00:00Z" };
-            Error(Send("POST", "ContactLensRx", new { rx.PATIENT_ID, rx.OPTOMETRIST_ID, rx.BRANCH_IDENTIFIER, rx.RXDATE, EXPIRY_DATE = "2026-01-01T00:00:00Z" }), HttpStatusCode.BadRequest, "835", "EXPIRY_DATE cannot be older");
-            Error(Send("POST", "ContactLensRx", new { rx.PATIENT_ID, rx.OPTOMETRIST_ID, rx.BRANCH_IDENTIFIER, rx.RXDATE, EXPIRY_DATE = "2027-01-01T00:00:00Z", LEFT_EYE_ONLY = true, RIGHT_EYE_ONLY = true }), HttpStatusCode.BadRequest, "836", "cannot both be TRUE");
-            Error(Send("POST", "ContactLensRx", new { rx.PATIENT_ID, rx.OPTOMETRIST_ID, rx.BRANCH_IDENTIFIER, rx.RXDATE, EXPIRY_DATE = "2027-01-01T00:00:00Z", LEFT_DNHML = "Z" }), HttpStatusCode.BadRequest, "202", "LEFT_DNHML");
-            Error(Send("POST", "ContactLensRx", new { rx.PATIENT_ID, rx.OPTOMETRIST_ID, rx.BRANCH_IDENTIFIER, rx.RXDATE, EXPIRY_DATE = "2027-01-01T00:00:00Z", RIGHT_LENS_BARCODE = "NOPE" }), HttpStatusCode.BadRequest, "203", "RIGHT_LENS_BARCODE was not found");
-            Error(Send("POST", "SpectacleLensRx", new { rx.PATIENT_ID, rx.OPTOMETRIST_ID, rx.BRANCH_IDENTIFIER, rx.RXDATE, EXPIRY_DATE = "2028-12-01T00:00:00Z", LEFT_HPRISM_TYPE = "SIDEWAYS" }), HttpStatusCode.BadRequest, "202", "LEFT_HPRISM_TYPE");
-            Error(Send("POST", "SpectacleLensRx", new { rx.PATIENT_ID, rx.OPTOMETRIST_ID, BRANCH_IDENTIFIER = "", rx.RXDATE, EXPIRY_DATE = "2028-12-01T00:00:00Z" }), HttpStatusCode.BadRequest, "201", "BRANCH_IDENTIFIER is missing");
+            Error(HttpStatusCode.BadRequest, "835", "EXPIRY_DATE cannot be older", Send("POST", "ContactLensRx", new { rx.PATIENT_ID, rx.OPTOMETRIST_ID, rx.BRANCH_IDENTIFIER, rx.RXDATE, EXPIRY_DATE = "2026-01-01T00:00:00Z" }));
+            Error(HttpStatusCode.BadRequest, "836", "cannot both be TRUE", Send("POST", "ContactLensRx", new { rx.PATIENT_ID, rx.OPTOMETRIST_ID, rx.BRANCH_IDENTIFIER, rx.RXDATE, EXPIRY_DATE = "2027-01-01T00:00:00Z", LEFT_EYE_ONLY = true, RIGHT_EYE_ONLY = true }));
+            Error(HttpStatusCode.BadRequest, "202", "LEFT_DNHML", Send("POST", "ContactLensRx", new { rx.PATIENT_ID, rx.OPTOMETRIST_ID, rx.BRANCH_IDENTIFIER, rx.RXDATE, EXPIRY_DATE = "2027-01-01T00:00:00Z", LEFT_DNHML = "Z" }));
+            Error(HttpStatusCode.BadRequest, "203", "RIGHT_LENS_BARCODE was not found", Send("POST", "ContactLensRx", new { rx.PATIENT_ID, rx.OPTOMETRIST_ID, rx.BRANCH_IDENTIFIER, rx.RXDATE, EXPIRY_DATE = "2027-01-01T00:00:00Z", RIGHT_LENS_BARCODE = "NOPE" }));
+            Error(HttpStatusCode.BadRequest, "202", "LEFT_HPRISM_TYPE", Send("POST", "SpectacleLensRx", new { rx.PATIENT_ID, rx.OPTOMETRIST_ID, rx.BRANCH_IDENTIFIER, rx.RXDATE, EXPIRY_DATE = "2028-12-01T00:00:00Z", LEFT_HPRISM_TYPE = "SIDEWAYS" }));
+            Error(HttpStatusCode.BadRequest, "201", "BRANCH_IDENTIFIER is missing", Send("POST", "SpectacleLensRx", new { rx.PATIENT_ID, rx.OPTOMETRIST_ID, BRANCH_IDENTIFIER = "", rx.RXDATE, EXPIRY_DATE = "2028-12-01T00:00:00Z" }));
         }
 
         [Fact]
@@ -171,18 +164,18 @@ namespace SolneLia.Tests
         [Fact]
         public void OrderChecksAnswerErrors()
         {
-            Error(Send("POST", "ContactLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN" }), HttpStatusCode.BadRequest, "828", "At least one");
-            Error(Send("POST", "ContactLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", RIGHT_LENS_BARCODE = "CL100", RXDATE = DateTime.Today.AddDays(3) }), HttpStatusCode.BadRequest, "826", "RXDATE");
-            Error(Send("POST", "ContactLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", RIGHT_LENS_BARCODE = "CL100" }), HttpStatusCode.BadRequest, "201", "SUPPLIER_IDENTIFIER is missing");
-            Error(Send("POST", "ContactLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", RIGHT_LENS_BARCODE = "CL100", SUPPLIER_IDENTIFIER = "JNJ", DISPENSER_IDENTIFIER = "NOBODY" }), HttpStatusCode.BadRequest, "827", "DISPENSER_IDENTIFIER");
-            Error(Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN" }), HttpStatusCode.BadRequest, "825", "SPECFRAME_BARCODE");
-            Error(Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", SPECFRAME_BARCODE = "NOPE", IS_SUNGLASS_FRAME = true }), HttpStatusCode.BadRequest, "203", "SPECFRAME_BARCODE was not found in Sunglasses");
-            Error(Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", RIGHT_LENS_BARCODE = "SL100", SUPPLIER_IDENTIFIER = "HOYA", ADDONS = new[] { new { SPECLENS_ADDON_ID = 42 } } }), HttpStatusCode.BadRequest, "203", "SPECTACLELENS_ADDON_ID '42' was not found");
+            Error(HttpStatusCode.BadRequest, "828", "At least one", Send("POST", "ContactLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN" }));
+            Error(HttpStatusCode.BadRequest, "826", "RXDATE", Send("POST", "ContactLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", RIGHT_LENS_BARCODE = "CL100", RXDATE = DateTime.Today.AddDays(3) }));
+            Error(HttpStatusCode.BadRequest, "201", "SUPPLIER_IDENTIFIER is missing", Send("POST", "ContactLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", RIGHT_LENS_BARCODE = "CL100" }));
+            Error(HttpStatusCode.BadRequest, "827", "DISPENSER_IDENTIFIER", Send("POST", "ContactLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", RIGHT_LENS_BARCODE = "CL100", SUPPLIER_IDENTIFIER = "JNJ", DISPENSER_IDENTIFIER = "NOBODY" }));
+            Error(HttpStatusCode.BadRequest, "825", "SPECFRAME_BARCODE", Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN" }));
+            Error(HttpStatusCode.BadRequest, "203", "SPECFRAME_BARCODE was not found in Sunglasses", Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", SPECFRAME_BARCODE = "NOPE", IS_SUNGLASS_FRAME = true }));
+            Error(HttpStatusCode.BadRequest, "203", "SPECTACLELENS_ADDON_ID '42' was not found", Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", RIGHT_LENS_BARCODE = "SL100", SUPPLIER_IDENTIFIER = "HOYA", ADDONS = new[] { new { SPECLENS_ADDON_ID = 42 } } }));
 
             long clOrder = Created(Send("POST", "ContactLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", RIGHT_LENS_BARCODE = "CL100", SUPPLIER_IDENTIFIER = "JNJ" }));
             long slOrder = Created(Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", RIGHT_LENS_BARCODE = "SL100", SUPPLIER_IDENTIFIER = "HOYA" }));
-            Error(Send("PATCH", $"ContactLensOrder({clOrder})", new { CANCELLED = true }), HttpStatusCode.BadRequest, "201", "CANCELLED_REASON_ID is missing");
-            Error(Send("PATCH", $"SpectacleLensOrder({slOrder})", new { CANCELLED_REASON_ID = 50 }), HttpStatusCode.BadRequest, "203", "CANCELLED_REASON_ID was not found");
+            Error(HttpStatusCode.BadRequest, "201", "CANCELLED_REASON_ID is missing", Send("PATCH", $"ContactLensOrder({clOrder})", new { CANCELLED = true }));
+            Error(HttpStatusCode.BadRequest, "203", "CANCELLED_REASON_ID was not found", Send("PATCH", $"SpectacleLensOrder({slOrder})", new { CANCELLED_REASON_ID = 50 }));
             Assert.Equal(HttpStatusCode.NotFound, Send("PATCH", "SpectacleLensOrder(99)", new { LEFT_PD = "1" }).Status);
         }
 

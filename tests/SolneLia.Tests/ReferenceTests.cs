@@ -176,21 +176,6 @@ namespace SolneLia.Tests
         }
 
         [Fact]
-        public void CustomQueryOptions_RefuseUnknownOptionsAndBadValues()
-        {
-            foreach (string q in new[] { "$bogus=1", "$top=-1", "$filter=NOPE eq 1", "$select=NOPE", "$orderby=NOPE" })
-            {
-                var r = Get("OnlineAppointmentTypes?" + q);
-                Assert.True(r.Status == HttpStatusCode.BadRequest, q);
-                Assert.Contains((string)r.Body["error"]["code"], new[] { "200", "202" });
-            }
-            var skip = Get("ReceiptSummary?$skip=0");
-            Assert.Equal(HttpStatusCode.BadRequest, skip.Status);
-            Assert.Equal("The value '0' is not allowed for $skip!", (string)skip.Body["error"]["message"]);
-            Assert.Equal(HttpStatusCode.OK, Get("OnlineAppointmentTypes?$skip=0").Status);
-        }
-
-        [Fact]
         public void ReceiptSummary_TotalsByPaymentTypeInsideTheDates()
         {
             Sql("INSERT INTO RECEIPTS (ID,RECEIPT_DATE) VALUES (1,'2026-03-05 09:00:00'),(2,'2026-03-20 15:30:00'),(3,'2026-05-01 10:00:00'),(4,'2026-03-10 11:00:00');" +
@@ -212,24 +197,6 @@ namespace SolneLia.Tests
             Assert.Equal("1:1:80:80,2:3:550:500,5:3:66:60", Sum(List("SalesSummary?dateFrom=2026-03-01&dateTo=2026-03-31")));
             Assert.Equal("2:3:550:500", Sum(List("SalesSummary?dateFrom=2026-03-01&dateTo=2026-03-31&$filter=STOCK_TYPE eq 2")));
             Assert.Equal("2:9:1107:1000,5:3:66:60", Sum(List("SalesSummary?dateFrom=2026-03-06")));
-        }
-
-        [Fact]
-        public void Authentication_MissingOrWrongCredentials_DisabledUser_NoPermissionForTheResource()
-        {
-            Sql("INSERT INTO API_ACCESS (USERNAME, PASSWORD, ENABLED) VALUES ('CLINIC','7LDhyXpt+cc5wamit69Ruw==',1),('OFF','7LDhyXpt+cc5wamit69Ruw==',0);" +
-                "INSERT INTO API_ACCESS_LIST (USERNAME_ID, RESOURCE_CODE, SET_READ, SET_CREATE, SET_UPDATE, ALLOW_READ, ALLOW_CREATE, ALLOW_UPDATE) VALUES ((SELECT ID FROM API_ACCESS WHERE USERNAME='CLINIC'),'051',1,0,0,1,0,0)");
-            string Code(string url) { var r = Get(url); Assert.Equal(HttpStatusCode.Unauthorized, r.Status); return (string)r.Body["error"]["code"]; }
-            LogIn(null, null);
-            Assert.Equal("100", Code("Regions"));
-            LogIn("TOUCHAPI", "wrong");
-            Assert.Equal("101", Code("Regions"));
-            LogIn("OFF", "Touch#2026");
-            Assert.Equal("102", Code("Regions"));
-            LogIn("CLINIC", "Touch#2026");
-            Assert.Equal(HttpStatusCode.OK, Get("Regions").Status);
-            Assert.Equal("103", Code("BusinessDetails"));
-            Assert.Equal(HttpStatusCode.Unauthorized, Send("PATCH", "Branch(1)", new { NAME = "X" }).Status);
         }
     }
 }

@@ -71,6 +71,14 @@ namespace SolneLia.Tests
 
         protected (HttpStatusCode Status, JToken Body) Get(string url) => Send("GET", url);
 
+        /// <summary>Asserts an OData error answer: its status, its code and a part of its message.</summary>
+        protected static void Error(HttpStatusCode status, string code, string message, (HttpStatusCode Status, JToken Body) response)
+        {
+            Assert.Equal(status, response.Status);
+            Assert.Equal(code, (string)response.Body["error"]["code"]);
+            Assert.Contains(message, (string)response.Body["error"]["message"]);
+        }
+
         public void Dispose()
         {
             Client.Dispose();
