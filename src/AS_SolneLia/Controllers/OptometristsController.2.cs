@@ -7,8 +7,8 @@ namespace SolneLia.Controllers
     {
         /// <summary>
         /// Optometrists are the USERS with USER_TYPE 1 (dispensers are USER_TYPE 2).
-        /// Does not authenticate: GetOptometrists() and ExaminationsController.GetOptometrist() authenticate
-        /// with "011" before calling it, the latter on a new controller instance that has no request or user.
+        /// Does not authenticate: its callers, GetOptometrists() and ExaminationsController.GetOptometrist(),
+        /// authenticate with "011" before calling it.
         /// </summary>
         internal IQueryable<OptometristsModel> GetOptometristsData()
         {
