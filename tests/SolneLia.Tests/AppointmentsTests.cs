@@ -90,15 +90,19 @@ namespace SolneLia.Tests
             Error(HttpStatusCode.BadRequest, "801", "'Patient Id' could not be found!", Send("POST", "Appointment", Appointment(Mon, "14:00:00", "14:30:00", patient: 9)));
             Error(HttpStatusCode.BadRequest, "600", "conflicts with an existing appointment", Send("POST", "Appointment", Appointment(Mon, "09:45:00", "10:15:00")));
             Sql("UPDATE USERS SET NOAPPDUPS = 1 WHERE ID = 2");
-            Error(HttpStatusCode.BadRequest, "600", "The Optometrist 'Anna Disp' does not allow double booking!", Send("POST", "Appointment", Appointment(Mon, "14:00:00", "14:30:00", optometrist: 2)));
+            Assert.Equal(HttpStatusCode.Created, Send("POST", "Appointment", Appointment(Mon, "10:00:00", "10:30:00", optometrist: 2)).Status);
+            Error(HttpStatusCode.BadRequest, "600", "The Optometrist 'Anna Disp' does not allow double booking!", Send("POST", "Appointment", Appointment(Mon, "10:00:00", "10:30:00", optometrist: 2)));
 
-            // A PATCH recomputes the times only from a changed STARTDATE / ENDTIME.
-            Error(HttpStatusCode.BadRequest, "801", "Start and Finish Times are required!", Send("PATCH", "Appointment(1)", new { COMMENTS = "x" }));
+            // A PATCH keeps the stored times when it changes none of them, and applies a start time changed alone.
+            Assert.Equal(HttpStatusCode.Accepted, Send("PATCH", "Appointment(1)", new { COMMENTS = "x" }).Status);
+            Assert.Equal(HttpStatusCode.Accepted, Send("PATCH", "Appointment(1)", new { STARTTIME = "10:10:00" }).Status);
+            Assert.Equal(20, Sql("SELECT DURATION FROM APPOINTMENT WHERE ID = 1"));
+            Error(HttpStatusCode.BadRequest, "801", "Start and Finish Times are required!", Send("PUT", "Appointment(1)", new { OPTOMETRIST_ID = 1, PATIENT_ID = 1, STATUS = 15 }));
             Assert.Equal(HttpStatusCode.NotFound, Send("PATCH", "Appointment(9)", new { COMMENTS = "x" }).Status);
             Error(HttpStatusCode.BadRequest, "801", "allowed for Start Time!", Send("PATCH", "Appointment(1)", new { STARTDATE = Mon, STARTTIME = "12:03:00", ENDTIME = "12:30:00" }));
             Sql("UPDATE APPOINTMENT SET IS_BREAK = 1");
             Error(HttpStatusCode.BadRequest, "600", "is a break and cannot be cancelled!", Send("PATCH", "Appointment(1)", new { STARTDATE = Mon, STARTTIME = "10:00:00", ENDTIME = "10:30:00", CANCEL_APPOINTMENT = true }));
-            Assert.Equal(1L, Sql("SELECT COUNT(*) FROM APPOINTMENT"));
+            Assert.Equal(2L, Sql("SELECT COUNT(*) FROM APPOINTMENT"));
         }
 
         [Fact]

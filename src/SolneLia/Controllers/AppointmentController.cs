@@ -111,14 +111,15 @@ namespace SolneLia.Controllers
         {
 
             // Check for Earliest / Latest start time
-            if (changedPropertyNames == null || changedPropertyNames.Contains("STARTDATE"))
+            if (changedPropertyNames == null || changedPropertyNames.Contains("STARTDATE") || changedPropertyNames.Contains("STARTTIME"))
             {
                 if (!IsValidTime("Start Time", model.STARTTIME, null))
                     return false;
+            }
 
+            if (model.STARTDATE.HasValue && model.STARTTIME.HasValue)
                 startDateTime = new DateTime(model.STARTDATE.Value.Year, model.STARTDATE.Value.Month,
                     model.STARTDATE.Value.Day, model.STARTTIME.Value.Hours, model.STARTTIME.Value.Minutes, 0);
-            }
                 
 
             // Check for Earliest / Latest end time
@@ -126,10 +127,11 @@ namespace SolneLia.Controllers
             {
                 if (!IsValidTime("Finish Time", model.ENDTIME, null))
                     return false;
+            }
 
+            if (model.STARTDATE.HasValue && model.ENDTIME.HasValue)
                 endDateTime = new DateTime(model.STARTDATE.Value.Year, model.STARTDATE.Value.Month,
                     model.STARTDATE.Value.Day, model.ENDTIME.Value.Hours, model.ENDTIME.Value.Minutes, 0);
-            }
             
 
             if (!startDateTime.HasValue || !endDateTime.HasValue)
@@ -218,7 +220,8 @@ namespace SolneLia.Controllers
             // Check does this Optometrist allow double booking
             if (changedPropertyNames == null || changedPropertyNames.Contains("OPTOMETRIST_ID"))
             {
-                if (db.USERS.Find(model.OPTOMETRIST_ID).NOAPPDUPS == true)
+                if (db.USERS.Find(model.OPTOMETRIST_ID).NOAPPDUPS == true &&
+                    HasConflicts(db.USERS.Find(model.OPTOMETRIST_ID).IDENTIFIER, key))
                 {
                     error = new ErrorMessageLocal
                     {
@@ -234,13 +237,14 @@ namespace SolneLia.Controllers
 
 
             // Check that there are no other appointments within the same timeframe
-            var conflicts = db.APPOINTMENTs.Where(c => (c.STARTDATE > startDateTime &&
-                                                            c.STARTDATE < endDateTime) ||
-                                                           (c.ENDDATE > startDateTime &&
-                                                            c.ENDDATE < endDateTime)).ToList();
+            string optometristIdentifier = db.USERS.Find(model.OPTOMETRIST_ID)?.IDENTIFIER;
+            var conflicts = db.APPOINTMENTs.Where(c => c.ID != key && c.RESID == optometristIdentifier &&
+                                                           c.APP_PROGRESS != 6 &&
+                                                           c.STARTDATE < endDateTime &&
+                                                           c.ENDDATE > startDateTime).ToList();
 
 
-            if ((key > 0 && conflicts.Count > 1) || (key == 0 && conflicts.Count > 0))
+            if (conflicts.Count > 0)
             {
                 error = new ErrorMessageLocal
                 {
@@ -269,6 +273,14 @@ namespace SolneLia.Controllers
             }
 
             return true;
+        }
+
+        private bool HasConflicts(string optometristIdentifier, long key)
+        {
+            return db.APPOINTMENTs.Any(c => c.ID != key && c.RESID == optometristIdentifier &&
+                                            c.APP_PROGRESS != 6 &&
+                                            c.STARTDATE < endDateTime &&
+                                            c.ENDDATE > startDateTime);
         }
 
         private bool IsValidTime(string field, TimeOfDay? time, IEnumerable<string> changedPropertyNames)
@@ -431,7 +443,7 @@ namespace SolneLia.Controllers
             // Log to _TRANSACTION file
             try
             {
-                await SaveAppointmentTransactions(record.USER_ADDED,
+                await SaveAppointmentTransactions(Username,
                         key.Equals(0) ? "Added" : "Modified", record.ID, record.PATIENTID, record.APPOINTMENT_TYPE,
                         record.COMMENTS, record.STARTDATE, record.ENDDATE, record.DURATION,
                         record.BRANCH_IDENTIFIER, record.USER_IDENTIFIER, transactionDescriptions)
