@@ -25,7 +25,7 @@ namespace SolneLia.Tests
         public void PatientIsCreatedReadBackPatchedAndPut()
         {
             Sql(Optometrist);
-            var post = Send("POST", "Patient", new { SURNAME = "Jones", GIVEN = "Amy", OPTOMETRIST_ID = 1, BRANCH_IDENTIFIER = "MAIN", BIRTHDATE = "1980-05-04T00:00:00Z", MEDICARE_NUMBER = " 2123456701 ", EMAIL = "amy@example.com" });
+            var post = Send("POST", "Patient", new { SURNAME = "Jones", GIVEN = "Amy", OPTOMETRIST_ID = 1, BRANCH_IDENTIFIER = "MAIN", BIRTHDATE = "1980-05-04T00:00:00Z", MEDICARE_NUMBER = " 2123456701 ", MEDICARE_EXPIRY = "3/35", EMAIL = "amy@example.com" });
             Assert.Equal(HttpStatusCode.Created, post.Status);
             long id = (long)post.Body["ID"];
 
@@ -43,6 +43,7 @@ namespace SolneLia.Tests
             Assert.Equal("Amelia", (string)patient["GIVEN"]);
             Assert.Equal("Jones", (string)patient["SURNAME"]);
             Assert.Equal("TOUCHAPI", (string)patient["USER_EDITED"]);
+            Assert.Equal("3/35", Sql("SELECT MEDICARE_EXPIRY FROM PATIENT WHERE ID = " + id));
             Assert.Equal("Preference changed from Exclude to SMS", Sql("SELECT LOG FROM MARKETING_STATUS_LOG WHERE PATIENT_ID = " + id + " ORDER BY ID"));
 
             Assert.Equal(HttpStatusCode.Accepted, Send("PUT", $"Patient({id})", new { SURNAME = "Smith", OPTOMETRIST_ID = 1, BRANCH_IDENTIFIER = "MAIN" }).Status);

@@ -331,7 +331,7 @@ namespace SolneLia.Controllers
             IS_BADEMAIL = patient.BADEMAIL,
             IS_BADPHONE = patient.BADPHONE,
             MAIN_CONTACT = patient.MAIN_CONTACT,
-            MEDICARE_EXPIRY = DateTime.TryParseExact(patient.MEDICARE_EXPIRY, "MM/yy", new CultureInfo("en-AU"), DateTimeStyles.AssumeLocal, out DateTime MEDICARE_EXPIRY) ? patient.MEDICARE_EXPIRY : null,
+            MEDICARE_EXPIRY = DateTime.TryParseExact(patient.MEDICARE_EXPIRY, new[] { "MM/yy", "M/yy" }, new CultureInfo("en-AU"), DateTimeStyles.AssumeLocal, out DateTime MEDICARE_EXPIRY) ? patient.MEDICARE_EXPIRY : null,
             MEDICARE_NUMBER = patient.MEDICARE_NUMBER,
             MEDICARE_REFNO = patient.MEDICARE_REFNO,
             MEMBER_NUMBER = patient.MEMBER_NUMBER,
