@@ -207,12 +207,12 @@ namespace SolneLia.Tests
             Sql(Recalls);
             object Info(long id) => new { ID = id, DATE_RUN = "2026-12-07T00:00:00Z", DATE_SENT = "2026-12-08T00:00:00Z", SENT_VIA = "Letter" };
 
-            var failed = Send("POST", "PatientRecallsBatch", new { PATIENT_RECALLS = new[] { Info(3), Info(99), Info(5) } });
+            var failed = Send("POST", "PatientRecallsBatch", new { PATIENT_RECALLS = new[] { Info(3), Info(99), Info(5), new { ID = 4L, DATE_SENT = "2026-12-08T00:00:00Z", SENT_VIA = "Letter" } } });
             Assert.Equal(HttpStatusCode.Accepted, failed.Status);
             Assert.False((bool)failed.Body["SUCCESS"]);
-            Assert.Equal(2, (int)failed.Body["FAILED"]);
+            Assert.Equal(3, (int)failed.Body["FAILED"]);
             var errors = JArray.Parse((string)failed.Body["ERRORS"]);
-            Assert.Equal(new[] { "99:203", "5:830" }, errors.Select(e => e["ID"] + ":" + e["Code"]));
+            Assert.Equal(new[] { "99:203", "5:830", "4:201" }, errors.Select(e => e["ID"] + ":" + e["Code"]));
             Assert.Equal(0L, Sql("SELECT COUNT(*) FROM PATIENT_RECALLS WHERE DATE_SENT IS NOT NULL AND ID <> 5"));
 
             var saved = Send("POST", "PatientRecallsBatch", new { PATIENT_RECALLS = new[] { Info(3), Info(4) } });

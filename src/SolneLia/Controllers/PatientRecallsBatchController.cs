@@ -68,6 +68,7 @@ namespace SolneLia.Controllers
                 return false;
             }
 
+            if (ValueIsMissing("DATE_RUN", model.DATE_RUN?.ToString())) return false;
             if (model.DATE_RUN.Value < recall.DATE_DUE.Value)
             {
                 error = new ErrorMessageLocal { ID = model.ID, Code = "832", Message = "DATE_RUN must be greater or equal to recall DATE_DUE!" };
