@@ -91,6 +91,9 @@ namespace SolneLia.Tests
             var nested = Send("POST", url, Search(new { And = new[] { new { Or = new[] { Pred("GIVEN", new { InVals = new[] { "Cal" } }), Pred("BIRTHDATE", datePredicate: new { LessOrEqualVal = "1976-01-01T00:00:00Z" }) } } } }));
             Assert.Equal(new[] { 2L, 3L }, Ids(nested.Body));
 
+            var range = Send("POST", url, Search(new { Or = new[] { Pred("BIRTHDATE", datePredicate: new { GreaterOrEqualVal = "1979-01-01T00:00:00Z", LessOrEqualVal = "1985-01-01T00:00:00Z" }), Pred("NHI_NUMBER", new { EqualsVal = "ZZZ0016" }) } }));
+            Assert.Equal(new[] { 1L }, Ids(range.Body));
+
             Assert.Equal(new[] { 2L }, Ids(Send("POST", url + "?$top=1&$skip=1", Search(new { Or = new[] { Pred("SURNAME", new { ContainsVal = "n" }) } })).Body));
         }
 

@@ -610,6 +610,21 @@ namespace SolneLia.Controllers
                                 }
 
                                 break;
+                            case "NHI_NUMBER":
+                                if (predicate.EqualsVal != null)
+                                {
+                                    orFilter = PredicateBuilder.Or(orFilter, p => p.NHI_NUMBER != null && p.NHI_NUMBER.Equals(predicate.EqualsVal));
+                                }
+                                else if (predicate.ContainsVal != null)
+                                {
+                                    orFilter = PredicateBuilder.Or(orFilter, p => p.NHI_NUMBER != null && p.NHI_NUMBER.Contains(predicate.ContainsVal));
+                                }
+                                else if (predicate.InVals != null)
+                                {
+                                    orFilter = PredicateBuilder.Or(orFilter, p => p.NHI_NUMBER != null && predicate.InVals.Contains(p.NHI_NUMBER));
+                                }
+
+                                break;
                             default:
                                 throw ODataErrorException(HttpStatusCode.BadRequest, ErrorGeneratorLocal.InvalidProperty("StringPredicate", propertyName));
                         }
@@ -676,14 +691,20 @@ namespace SolneLia.Controllers
                 }
                 else
                 {
+                    var rangeFilter = PredicateBuilder.True<PatientsModel>();
                     if (predicate.GreaterOrEqualVal != null)
                     {
-                        orFilter = PredicateBuilder.Or(orFilter, p => p.BIRTHDATE != null && p.BIRTHDATE.Value >= predicate.GreaterOrEqualVal.Value);
+                        rangeFilter = PredicateBuilder.And(rangeFilter, p => p.BIRTHDATE != null && p.BIRTHDATE.Value >= predicate.GreaterOrEqualVal.Value);
                     }
 
                     if (predicate.LessOrEqualVal != null)
                     {
-                        orFilter = PredicateBuilder.Or(orFilter, p => p.BIRTHDATE != null && p.BIRTHDATE.Value <= predicate.LessOrEqualVal.Value);
+                        rangeFilter = PredicateBuilder.And(rangeFilter, p => p.BIRTHDATE != null && p.BIRTHDATE.Value <= predicate.LessOrEqualVal.Value);
+                    }
+
+                    if (predicate.GreaterOrEqualVal != null || predicate.LessOrEqualVal != null)
+                    {
+                        orFilter = PredicateBuilder.Or(orFilter, rangeFilter);
                     }
                 }
             }
