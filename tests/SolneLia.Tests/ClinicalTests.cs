@@ -185,7 +185,8 @@ namespace SolneLia.Tests
             Sql("INSERT INTO SPECTACLELENS_ADDON (BARCODE, DESCRIPTION) VALUES ('AR1','Anti-reflection'),('HC1','Hard coat');"
               + "INSERT INTO SPECFRAME (BARCODE, MODEL, COLOUR_CODE, SIZE, BRAND_IDENTIFIER, SUPPLIER_IDENTIFIER) VALUES ('FR1','RB5154','2000',51,'RB','LUX')");
             long first = Created(Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 1, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", SUPPLIER_IDENTIFIER = "HOYA", RIGHT_LENS_BARCODE = "SL100", LEFT_LENS_BARCODE = "SL200", LEFT_LENSTYPE = "D", SPECFRAME_BARCODE = "FR1", RIGHT_PD = "32", LITERALITY = "L", DISPENSER_IDENTIFIER = "DSP1", RXDATE = RxDate, ADDONS = new[] { new { SPECLENS_ADDON_ID = 1 }, new { SPECLENS_ADDON_ID = 2 } } }));
-            long second = Created(Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 2, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", SUPPLIER_IDENTIFIER = "ESS", RIGHT_LENS_BARCODE = "SL200" }));
+            long second = Created(Send("POST", "SpectacleLensOrder", new { PATIENT_ID = 2, BRANCH_IDENTIFIER = "MAIN", DELIVERY_BRANCH = "MAIN", SUPPLIER_IDENTIFIER = "ESS", RIGHT_LENS_BARCODE = "SL200", FRAME_SUPPLIER_IDENTIFIER = "HOYA" }));
+            Assert.Equal("HOYA", Sql($"SELECT FRAME_SUPPLIER_IDENTIFIER FROM SPECTACLE_ORDERS WHERE ID = {second}"));
             Assert.Equal("Hard coat", Sql($"SELECT DESCRIPTION FROM SPECTACLE_ORDERS_ADD_ONS WHERE SPECTACLE_ORDER_ID = {first} AND BARCODE = 'HC1'"));
             Assert.Equal("left|RB5154|70|65", Sql($"SELECT LITERALITY || '|' || MODEL || '|' || RIGHT_DIAMETER || '|' || LEFT_DIAMETER FROM SPECTACLE_ORDERS WHERE ID = {first}"));
             Assert.Equal(HttpStatusCode.Accepted, Send("PATCH", $"SpectacleLensOrder({second})", new { CANCELLED = true, CANCELLED_REASON_ID = 1, LEFT_PD = "30.5", INVOICE_NUMBER = "INV-9" }).Status);

@@ -105,10 +105,12 @@ namespace SolneLia.Controllers
         catch (DbEntityValidationException dbx)
         {
           error = ErrorGeneratorLocal.AppendDbValidationException(dbx);
+          throw ODataErrorException(HttpStatusCode.InternalServerError, error.Code, error.Message);
         }
         catch (Exception ex)
         {
           error = ErrorGeneratorLocal.AppendDbSaveException(ex);
+          throw ODataErrorException(HttpStatusCode.InternalServerError, error.Code, error.Message);
         }
       }
 
@@ -604,7 +606,7 @@ namespace SolneLia.Controllers
           spectacleOrder.SIZE = "0";
           spectacleOrder.DEPTH = 0;
           spectacleOrder.DIAG = 0;
-          spectacleOrder.FRAME_SUPPLIER_IDENTIFIER = "";
+          spectacleOrder.FRAME_SUPPLIER_IDENTIFIER = spectacleOrderModel.FRAME_SUPPLIER_IDENTIFIER ?? "";
         }
       }
       else
