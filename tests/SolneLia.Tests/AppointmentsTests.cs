@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SolneLia.Tests
 {
-    /// <summary>Appointments, appointment transactions, optometrists (app setup/adjust) and users (issue 10, jobs 1, 2, 8).</summary>
+    /// <summary>Appointments, appointment transactions, optometrists (app setup/adjust) and users.</summary>
     public class AppointmentsTests : TestApi
     {
         // 2040-01-02 is a Monday: far enough ahead that the availability search never clips it to today.

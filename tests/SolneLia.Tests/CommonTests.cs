@@ -4,7 +4,7 @@ using Xunit;
 
 namespace SolneLia.Tests
 {
-    /// <summary>The Common library's rules that the jobs rest on.</summary>
+    /// <summary>The Common library's rules that the controllers rest on.</summary>
     public class CommonTests : TestApi
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace SolneLia.Tests
 {
-    /// <summary>Reference data, branches, business details, the read-only lists and the summaries (issue 5).</summary>
+    /// <summary>Reference data, branches, business details, the read-only lists and the summaries.</summary>
     public class ReferenceTests : TestApi
     {
         private static readonly string[] CodeLists = { "ContactLensFrequencies", "ContactLensMono", "ContactLensOrderTypes", "ContactMethods", "EyeSelections",
