@@ -239,7 +239,7 @@ namespace SolneLia.Controllers
             // Check that there are no other appointments within the same timeframe
             string optometristIdentifier = db.USERS.Find(model.OPTOMETRIST_ID)?.IDENTIFIER;
             var conflicts = db.APPOINTMENTs.Where(c => c.ID != key && c.RESID == optometristIdentifier &&
-                                                           c.APP_PROGRESS != 6 &&
+                                                           c.APP_PROGRESS != AppointmentStatus.Cancelled &&
                                                            c.STARTDATE < endDateTime &&
                                                            c.ENDDATE > startDateTime).ToList();
 
@@ -278,7 +278,7 @@ namespace SolneLia.Controllers
         private bool HasConflicts(string optometristIdentifier, long key)
         {
             return db.APPOINTMENTs.Any(c => c.ID != key && c.RESID == optometristIdentifier &&
-                                            c.APP_PROGRESS != 6 &&
+                                            c.APP_PROGRESS != AppointmentStatus.Cancelled &&
                                             c.STARTDATE < endDateTime &&
                                             c.ENDDATE > startDateTime);
         }
@@ -338,7 +338,7 @@ namespace SolneLia.Controllers
                 appointment.DATE_EDITED = null;
                 appointment.EVENTTYPE = 0;
                 appointment.OPTIONS = 0;
-                appointment.APP_PROGRESS = 15;
+                appointment.APP_PROGRESS = AppointmentStatus.WebAppointment;
                 appointment.SMS_SENT = false;
                 appointment.IS_REP_APP = false;
                 appointment.IS_BREAK = false;
@@ -353,7 +353,7 @@ namespace SolneLia.Controllers
                 //if user wants to cancel the appointment
                 //we replace the status with Cancelled
                 if (appointmentModel.CANCEL_APPOINTMENT.HasValue)
-                    appointment.APP_PROGRESS = appointmentModel.CANCEL_APPOINTMENT.Value ? 6 : appointment.APP_PROGRESS;
+                    appointment.APP_PROGRESS = appointmentModel.CANCEL_APPOINTMENT.Value ? AppointmentStatus.Cancelled : appointment.APP_PROGRESS;
                 else
                     appointment.APP_PROGRESS = appointmentModel.STATUS.HasValue ? appointmentModel.STATUS : appointment.APP_PROGRESS;
             }
@@ -463,7 +463,7 @@ namespace SolneLia.Controllers
                     ID = record.ID
                 };
 
-                var appointment = db.APPOINTMENTs.Where(a => a.PATIENTID == patient.ID && a.STARTDATE > DateTime.Now && a.APP_PROGRESS != 6)
+                var appointment = db.APPOINTMENTs.Where(a => a.PATIENTID == patient.ID && a.STARTDATE > DateTime.Now && a.APP_PROGRESS != AppointmentStatus.Cancelled)
                     .OrderBy(a => a.STARTDATE)
                     .FirstOrDefault();
 
