@@ -237,14 +237,7 @@ namespace SolneLia.Controllers
 
 
             // Check that there are no other appointments within the same timeframe
-            string optometristIdentifier = db.USERS.Find(model.OPTOMETRIST_ID)?.IDENTIFIER;
-            var conflicts = db.APPOINTMENTs.Where(c => c.ID != key && c.RESID == optometristIdentifier &&
-                                                           c.APP_PROGRESS != AppointmentStatus.Cancelled &&
-                                                           c.STARTDATE < endDateTime &&
-                                                           c.ENDDATE > startDateTime).ToList();
-
-
-            if (conflicts.Count > 0)
+            if (HasConflicts(db.USERS.Find(model.OPTOMETRIST_ID)?.IDENTIFIER, key))
             {
                 error = new ErrorMessageLocal
                 {
