@@ -95,6 +95,9 @@ namespace SolneLia.Tests
             Assert.Equal(new[] { 1L }, Ids(range.Body));
 
             Assert.Equal(new[] { 2L }, Ids(Send("POST", url + "?$top=1&$skip=1", Search(new { Or = new[] { Pred("SURNAME", new { ContainsVal = "n" }) } })).Body));
+
+            var selected = (JObject)Send("POST", url + "?$select=ID,SURNAME", Search(new { Or = new[] { Pred("SURNAME", new { EqualsVal = "Jones" }) } })).Body["value"][0];
+            Assert.Equal(new[] { "ID", "SURNAME" }, selected.Properties().Select(p => p.Name));
         }
 
         [Fact]

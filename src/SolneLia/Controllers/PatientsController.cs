@@ -28,7 +28,7 @@ namespace SolneLia.Controllers
         }
 
         [System.Web.Http.HttpPost]
-        public IQueryable<PatientsModel> SensitiveSearch(ODataActionParameters parameters, ODataQueryOptions options)
+        public HttpResponseMessage SensitiveSearch(ODataActionParameters parameters, ODataQueryOptions<PatientsModel> options)
         {
             var items = GetPatientsData();
 
@@ -150,7 +150,11 @@ namespace SolneLia.Controllers
                 throw ODataErrorException(HttpStatusCode.BadRequest, ErrorGeneratorLocal.MissingAndOrConstruct());
             }
 
-            return options.ApplyTo(items) as IQueryable<PatientsModel>;
+            // With $select or $expand the applied query holds wrappers, not PatientsModel, so the response is made for
+            // the patients and then given the applied query, as EnableQuery does
+            HttpResponseMessage response = Request.CreateResponse(HttpStatusCode.OK, items);
+            ((ObjectContent)response.Content).Value = options.ApplyTo(items);
+            return response;
         }
 
         private Expression<Func<PatientsModel, bool>> AddAndPredicate(Expression<Func<PatientsModel, bool>> andFilter, string propertyName, StringPredicate predicate, bool showAllProperties)
